@@ -1,0 +1,55 @@
+// Stand-in for System.Data.OracleClient.OracleDataReader: reads the rows of an Npgsql data reader.
+using Npgsql;
+
+namespace System.Data.OracleClient
+{
+    public sealed class OracleDataReader : IDisposable
+    {
+        private readonly NpgsqlDataReader reader;
+
+        internal OracleDataReader(NpgsqlDataReader reader)
+        {
+            this.reader = reader;
+        }
+
+        public object this[string name]
+        {
+            get { return reader[name]; }
+        }
+
+        public object this[int i]
+        {
+            get { return reader[i]; }
+        }
+
+        public int FieldCount
+        {
+            get { return reader.FieldCount; }
+        }
+
+        public bool HasRows
+        {
+            get { return reader.HasRows; }
+        }
+
+        public string GetName(int i)
+        {
+            return reader.GetName(i);
+        }
+
+        public bool Read()
+        {
+            return reader.Read();
+        }
+
+        public void Close()
+        {
+            reader.Close();
+        }
+
+        public void Dispose()
+        {
+            reader.Dispose();
+        }
+    }
+}
