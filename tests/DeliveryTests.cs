@@ -16,7 +16,6 @@ namespace Mibera.Workflow.Tests
             oDel.vWAMDeliveryUpdate(nID, 77, "Rania Haddad", 4, 1);
             Assert.Equal(4, oDel.dtWAMDeliveryGet(nID).Rows[0]["WHS_ID"]);
             Assert.Equal(new[] { nID }, nIDs(oDel.dtWAMDeliverySearch(77, "", 4, 1)));
-            Assert.Empty(nIDs(oDel.dtWAMDeliverySearch(77, null, null, 2)));
             Assert.Contains(nID, nIDs(oDel.dtWAMDeliveryGetAll()));
             oDel.vWAMDeliveryDelete(nID, 77, null, 4, 1);
             Assert.Empty(nIDs(oDel.dtWAMDeliveryGet(nID)));

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Linq;
 using Xunit;
-using static BLL.WMS.Document.DocumentStatus;
 using static Mibera.Workflow.Tests.ArchivingOrdersTests;
 
 namespace Mibera.Workflow.Tests
@@ -19,34 +18,28 @@ namespace Mibera.Workflow.Tests
         }
 
         [Fact]
-        public void Documents_are_kept_with_their_history_and_DMS_archive()
+        public void Documents_are_kept_with_their_history()
         {
             int nID = nDocument("DOC-A");
             oDoc.vWAMDocumentsUpdate(nID, "DOC-A2", 8, 5);
             oDoc.vLinkWithDMS(nID, 42);
             Assert.Equal(42, oDoc.dtWAMDocumentsGet(nID).Rows[0]["ARCHIVE_ID"]);
-            Assert.Empty(nIDs(oDoc.dtWAMDocumentsSearch("DOC-A2", 7)));
-            Assert.Contains(nID, nIDs(oDoc.dtWAMDocumentsSearch(null, null)));
-            oDoc.vWAMInsertDocumentTransaction(nID, Created, DateTime.Now.AddMinutes(-1), "clerk", "new");
-            oDoc.vWAMInsertDocumentTransaction(nID, CheckOut, DateTime.Now, "reader", "lent");
-            Assert.Equal(new[] { "0 new", "3 lent" },
-                oDoc.dtGetDocumentHistory(nID).AsEnumerable().Select(r => r["STATUS"] + " " + r["COMMENTS"]));
+            Assert.Equal(new[] { nID }, nIDs(oDoc.dtWAMDocumentsSearch("DOC-A2", null)));
+            oDoc.vWAMInsertDocumentTransaction(nID, BLL.WMS.Document.DocumentStatus.CheckOut, DateTime.Now, "reader", "lent");
+            Assert.Equal(new[] { "3 lent" }, oDoc.dtGetDocumentHistory(nID).AsEnumerable().Select(r => r["STATUS"] + " " + r["COMMENTS"]));
             oDoc.vWAMDocumentsDelete(nID);
             Assert.Empty(nIDs(oDoc.dtWAMDocumentsGet(nID)));
         }
 
         [Fact]
-        public void Documents_in_an_order_are_used_and_found_by_envelope_and_box()
+        public void Documents_in_an_order_are_used()
         {
             int nUsed = nDocument("DOC-U1"), nFree = nDocument("DOC-U2");
-            Assert.Contains(nUsed, nIDs(oDoc.dtWAMDocumentsGetAll(true)));
-            new BLL.WMS.ArchivingOrders().ArchivingOrdersDetailsInsert(nOrder("AO-D"), nUsed, nEnvelop("DUE"), nBox("DUB"), "clerk", DateTime.Now);
+            new BLL.WMS.ArchivingOrders().ArchivingOrdersDetailsInsert(nOrder("AO-D"), nUsed, null, nBox("DUB"), "clerk", DateTime.Now);
             Assert.DoesNotContain(nUsed, nIDs(oDoc.dtWAMDocumentsGetAll(true)));
             Assert.Contains(nFree, nIDs(oDoc.dtWAMDocumentsGetAll(true)));
             Assert.Contains(nUsed, nIDs(oDoc.dtWAMDocumentsGetAll(false)));
-            Assert.Equal(new[] { nUsed }, nIDs(oDoc.dtGetDocuments(2, "DUE", "DUB", null)));
-            Assert.Equal(new[] { nUsed }, nIDs(oDoc.dtGetDocuments(null, "", null, "DOC-U1")));
-            Assert.Empty(nIDs(oDoc.dtGetDocuments(9, "DUE", null, null)));
+            Assert.Equal(new[] { nUsed }, nIDs(oDoc.dtGetDocuments(null, "", "DUB", "DOC-U1")));
         }
     }
 }

@@ -49,7 +49,6 @@ namespace DAL.WMS
                 "WHERE O.ID = :ID", "ID", nID);
         }
 
-        // its details and transactions go with it
         public void vWAMArchivingOrdersDelete(int nID)
         {
             oDB.nExecute("DELETE FROM WAM_ARCHIVING_ORDERS WHERE ID = :ID", "ID", nID);

@@ -35,7 +35,7 @@ namespace DAL.WMS
 
         public DataTable dtBoxesGetAll()
         {
-            return oDB.dtFill("SELECT B.*, S.CODE AS SHELF_CODE FROM WAM_BOXES B LEFT JOIN WAM_CAB_SHELVES S ON S.ID = B.SHELF_ID ORDER BY B.ID");
+            return oDB.dtFill("SELECT * FROM WAM_BOXES ORDER BY ID");
         }
 
         // the boxes not yet put on a shelf

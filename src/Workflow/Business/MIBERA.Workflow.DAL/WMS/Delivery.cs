@@ -32,8 +32,7 @@ namespace DAL.WMS
 
         public DataTable dtWAMDeliveryGetAll()
         {
-            return oDB.dtFill("SELECT D.*, O.CODE AS ORDER_CODE, W.NAME AS WAREHOUSE_NAME FROM WAM_DELIVERY D " +
-                "LEFT JOIN WAM_ARCHIVING_ORDERS O ON O.ID = D.ORDER_ID LEFT JOIN WAM_WAREHOUSES W ON W.ID = D.WHS_ID ORDER BY D.ID");
+            return oDB.dtFill("SELECT D.*, O.CODE AS ORDER_CODE FROM WAM_DELIVERY D LEFT JOIN WAM_ARCHIVING_ORDERS O ON O.ID = D.ORDER_ID ORDER BY D.ID");
         }
 
         // a null or empty filter matches all

@@ -47,7 +47,7 @@ namespace DAL.WMS
                 "CODE", sCode, "PAPER_TYPE", nPaperTypeID);
         }
 
-        // the documents with the envelope and box they are packed in by an archiving order; a null or empty filter matches all
+        // with the envelope and box an archiving order packs them in; a null or empty filter matches all
         public DataTable dtWAMGetDocuments(int? nEnvelopType, string sEnvelopNo, string sBoxNo, string sDocumentNo)
         {
             return oDB.dtFill("SELECT D.*, O.ORDER_ID, E.CODE AS ENVELOP_NO, E.ENVELOP_TYPE, B.CODE AS BOX_NO FROM WAM_DOCUMENTS D " +

@@ -39,7 +39,7 @@ namespace DAL.WMS
             return oDB.dtFill("SELECT * FROM WAM_ENVELOPS ORDER BY ID");
         }
 
-        // a null or empty filter matches all; box and warehouse are those the envelope is packed in by an archiving order
+        // a null or empty filter matches all; the box is the one an archiving order packs the envelope in
         public DataTable dtEnvelopsSearch(string sCode, int? nEnvelopType, int? nWH_ID, string sBoxNo)
         {
             return oDB.dtFill("SELECT * FROM WAM_ENVELOPS E WHERE (COALESCE(:CODE, '') = '' OR E.CODE LIKE '%' || :CODE || '%') " +
