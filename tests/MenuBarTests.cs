@@ -1,8 +1,8 @@
-using System.Data;
 using System.Linq;
 using Mibera.WorkFlow.BLL.MenuBuilder;
 using Mibera.WorkFlow.BLL.UserSide;
 using Xunit;
+using static Mibera.Workflow.Tests.MenuFormsTests;
 
 namespace Mibera.Workflow.Tests
 {
@@ -10,15 +10,12 @@ namespace Mibera.Workflow.Tests
     public class MenuBarTests
     {
         [Fact]
-        public void The_bar_gets_its_root_menus_and_the_menus_holding_others()
+        public void The_bar_gets_root_and_parent_menus()
         {
-            MenuForms oMF = new MenuForms();
-            int nR = oMF.AddMenu(-1, "I5 Bar root", null, null), nC = oMF.AddMenu(nR, "I5 Bar child", null, null);
-            DataTable dtRoots = new DataTable(), dtParents = new DataTable();
-            new MenuBar().FillParent(dtRoots);
-            new MenuBar().FillMnuParent(dtParents);
-            Assert.Equal(new[] { nR }, MenuFormsTests.Ids(dtRoots).Intersect(new[] { nR, nC }));
-            Assert.Equal(new[] { nR }, MenuFormsTests.Ids(dtParents).Intersect(new[] { nR, nC }));
+            MenuBar oMB = new MenuBar();
+            int nR = new MenuForms().AddMenu(-1, "I5 Bar", null, null), nC = new MenuForms().AddMenu(nR, "I5 Bar 1", null, null);
+            Assert.Equal(new[] { nR }, Ids(dt(oMB.FillParent)).Intersect(new[] { nR, nC }));
+            Assert.Equal(new[] { nR }, Ids(dt(oMB.FillMnuParent)).Intersect(new[] { nR, nC }));
         }
     }
 }
