@@ -242,7 +242,7 @@ namespace Mibera.WorkFlow.BLL.OrganizationalCharts
                         StringBuilder sbErrorsMsg = new StringBuilder();
 
                         string[] oValuesLine = new string[8];
-                        for (int iRowIndex = 2; iRowIndex <= (oValues.Length / 11); iRowIndex++)
+                        for (int iRowIndex = 2; iRowIndex <= oValues.GetLength(0); iRowIndex++)
                         {
                             if (oValues[iRowIndex, 1] == null)
                                 break;
