@@ -36,7 +36,8 @@ namespace Microsoft.Office.Interop.Excel
                     while (oReader.Read())
                     {
                         object[] oRow = new object[oReader.FieldCount];
-                        oReader.GetValues(oRow);
+                        for (int i = 0; i < oRow.Length; i++)
+                            oRow[i] = oReader.GetValue(i);
                         lstRows.Add(oRow);
                     }
                     oBook.Worksheets.lstSheets.Add(new Worksheet(oReader.Name, lstRows));
