@@ -72,11 +72,8 @@ namespace Mibera.Workflow.Tests
             base.OnInit(e);
         }
 
-        // the Excel branch opens the file that the page saved
         protected override void OnLoad(EventArgs e)
         {
-            if (!fu.FileName.EndsWith("csv"))
-                fu.SaveAs(sPath);
             dt = new OrganizationalChart().ImportVoucherDetails(sPath, out sError, fu);
             base.OnLoad(e);
         }

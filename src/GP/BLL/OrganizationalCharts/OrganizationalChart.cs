@@ -229,6 +229,7 @@ namespace Mibera.WorkFlow.BLL.OrganizationalCharts
                         ExcelApp.ScreenUpdating = false;
                         ExcelApp.DisplayAlerts = false;
 
+                        fEmployeeDetails.SaveAs(sFileName);
                         WorkBook = ExcelApp.Workbooks.Open(sFileName, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
                         WorkSheet = (Worksheet)WorkBook.Worksheets[1];
                         Range = WorkSheet.get_Range("A1", Type.Missing);
