@@ -26,5 +26,8 @@ namespace Mibera.WorkFlow.DAL.DMS
         public DateTime CreationDate { get; set; }
         public string ModifiedBy { get; set; }
         public DateTime ModificationDate { get; set; }
+        public string ArchiveNo { get; set; }
+        // the receiver's transaction, in a user's mail lists
+        public int TransID { get; set; }
     }
 }
