@@ -192,18 +192,18 @@ namespace Mibera.WorkFlow.DAL.DMS
         }
 
         private static readonly string sFilters = sLike("M.ARCHIVE_NO", "SEGMENT_NO") + sLike("M.SUBJECT", "SUBJECT") + sLike("M.MAIL_FROM", "MAIL_FROM") +
-            sLike("M.SENT_TO", "SENT_TO") + sLike("M.MAIL_DETAILS", "DETAILS") + sRange("M.CREATION_DATE", "C") + sRange("M.MAIL_DATE", "M");
+            sLike("M.SENT_TO", "SENT_TO") + sLike("M.MAIL_DETAILS", "DETAILS") + sRange("M.CREATION_DATE", "CD") + sRange("M.MAIL_DATE", "MD");
 
         private static string sLike(string sColumn, string sName)
         {
             return string.Format(" AND (COALESCE(:{1}, '') = '' OR {0} ILIKE '%' || :{1} || '%')", sColumn, sName);
         }
 
-        // :<name>DF and :<name>DT, text dates dd-mm-yyyy, both days included
+        // :<name>F and :<name>T, text dates dd-mm-yyyy, both days included
         private static string sRange(string sColumn, string sName)
         {
-            return string.Format(" AND (CAST(:{1}DF AS TEXT) IS NULL OR {0} >= to_date(:{1}DF, 'DD-MM-YYYY'))" +
-                " AND (CAST(:{1}DT AS TEXT) IS NULL OR {0} < to_date(:{1}DT, 'DD-MM-YYYY') + 1)", sColumn, sName);
+            return string.Format(" AND (CAST(:{1}F AS TEXT) IS NULL OR {0} >= to_date(:{1}F, 'DD-MM-YYYY'))" +
+                " AND (CAST(:{1}T AS TEXT) IS NULL OR {0} < to_date(:{1}T, 'DD-MM-YYYY') + 1)", sColumn, sName);
         }
 
         private static string sDate(string s)
