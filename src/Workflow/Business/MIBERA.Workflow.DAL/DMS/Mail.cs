@@ -1,81 +1,66 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 
 namespace Mibera.WorkFlow.DAL.DMS
 {
     public class Mail
     {
-        // status of a mail in a receiver's box (WDM_MAIL_TRANS.STATUS)
-        public enum MailStatus
-        {
-            New = 0,
-            Read = 1,
-            Transferred = 2
-        }
+        // a receiver's WDM_MAIL_TRANS.STATUS
+        public enum MailStatus { New = 0, Read = 1, Transferred = 2 }
 
         private readonly DBHelper oDB = new DBHelper();
-        private const string sTS = "'DD/MM/YYYY HH24:MI:SS'";
 
-        #region Mails
+        private static string sTS(string sName)
+        {
+            return "to_timestamp(NULLIF(:" + sName + ", ''), 'DD/MM/YYYY HH24:MI:SS')";
+        }
 
         public int getMaxMailSerial(string sMailType, string sYear)
         {
-            return Convert.ToInt32(oDB.oScalar("SELECT COALESCE(MAX(MAIL_SERIAL), 0) + 1 FROM WDM_MAILS " +
-                "WHERE MAIL_TYPE = CAST(:MAIL_TYPE AS INTEGER) AND MAIL_YEAR = CAST(:MAIL_YEAR AS INTEGER)",
-                "MAIL_TYPE", sMailType, "MAIL_YEAR", sYear));
+            return Convert.ToInt32(oDB.oScalar("SELECT COALESCE(MAX(MAIL_SERIAL), 0) + 1 FROM WDM_MAILS WHERE MAIL_TYPE = CAST(:T AS INTEGER) " +
+                "AND MAIL_YEAR = CAST(:Y AS INTEGER)", "T", sMailType, "Y", sYear));
         }
 
-        public long AddMail(int nMailType, string sMailDate, string sSubject, string sReceivedDate, string sMailDetails,
-            string sCreatedBy, string sCreationDate, string sMailFrom, string sSentTo, string sReceivedBy,
-            string sArchiveNo, int nMailYear, int nMailSerial, int nSenderSource)
+        public long AddMail(int nType, string sMailDate, string sSubject, string sReceivedDate, string sDetails, string sCreatedBy, string sCreationDate,
+            string sFrom, string sSentTo, string sReceivedBy, string sArchiveNo, int nYear, int nSerial, int nSenderSource)
         {
-            return Convert.ToInt64(oDB.oScalar("INSERT INTO WDM_MAILS (MAIL_TYPE, MAIL_DATE, SUBJECT, RECEIVED_DATE, MAIL_DETAILS, " +
-                "CREATED_BY, CREATION_DATE, MAIL_FROM, SENT_TO, RECEIVED_BY, ARCHIVE_NO, MAIL_YEAR, MAIL_SERIAL, SENDER_SOURCE) " +
-                "VALUES (:MAIL_TYPE, to_timestamp(NULLIF(:MAIL_DATE, ''), " + sTS + "), :SUBJECT, to_timestamp(NULLIF(:RECEIVED_DATE, ''), " + sTS + "), " +
-                ":MAIL_DETAILS, :CREATED_BY, to_timestamp(NULLIF(:CREATION_DATE, ''), " + sTS + "), :MAIL_FROM, :SENT_TO, :RECEIVED_BY, " +
-                ":ARCHIVE_NO, :MAIL_YEAR, :MAIL_SERIAL, :SENDER_SOURCE) RETURNING MAIL_NO",
-                "MAIL_TYPE", nMailType, "MAIL_DATE", sMailDate, "SUBJECT", sSubject, "RECEIVED_DATE", sReceivedDate,
-                "MAIL_DETAILS", sMailDetails, "CREATED_BY", sCreatedBy, "CREATION_DATE", sCreationDate, "MAIL_FROM", sMailFrom,
-                "SENT_TO", sSentTo, "RECEIVED_BY", sReceivedBy, "ARCHIVE_NO", sArchiveNo, "MAIL_YEAR", nMailYear,
-                "MAIL_SERIAL", nMailSerial, "SENDER_SOURCE", nSenderSource));
+            return Convert.ToInt64(oDB.oScalar("INSERT INTO WDM_MAILS (MAIL_TYPE, MAIL_DATE, SUBJECT, RECEIVED_DATE, MAIL_DETAILS, CREATED_BY, CREATION_DATE, " +
+                "MAIL_FROM, SENT_TO, RECEIVED_BY, ARCHIVE_NO, MAIL_YEAR, MAIL_SERIAL, SENDER_SOURCE) VALUES (:T, " + sTS("MD") + ", :S, " + sTS("RD") +
+                ", :DT, :BY, " + sTS("CD") + ", :F, :TO, :RB, :A, :Y, :N, :SS) RETURNING MAIL_NO", "T", nType, "MD", sMailDate, "S", sSubject,
+                "RD", sReceivedDate, "DT", sDetails, "BY", sCreatedBy, "CD", sCreationDate, "F", sFrom, "TO", sSentTo, "RB", sReceivedBy,
+                "A", sArchiveNo, "Y", nYear, "N", nSerial, "SS", nSenderSource));
         }
 
-        public int UpdateMail(int nMailNo, int nMailType, string sMailDate, string sSubject, string sReceivedDate, string sMailDetails,
-            string sModifiedBy, string sModificationDate, string sMailFrom, string sSentTo, string sReceivedBy, int nSenderSource)
+        public int UpdateMail(int nMailNo, int nType, string sMailDate, string sSubject, string sReceivedDate, string sDetails, string sModifiedBy,
+            string sModificationDate, string sFrom, string sSentTo, string sReceivedBy, int nSenderSource)
         {
-            return oDB.nExecute("UPDATE WDM_MAILS SET MAIL_TYPE = :MAIL_TYPE, MAIL_DATE = to_timestamp(NULLIF(:MAIL_DATE, ''), " + sTS + "), " +
-                "SUBJECT = :SUBJECT, RECEIVED_DATE = to_timestamp(NULLIF(:RECEIVED_DATE, ''), " + sTS + "), MAIL_DETAILS = :MAIL_DETAILS, " +
-                "MODIFIED_BY = :MODIFIED_BY, MODIFICATION_DATE = to_timestamp(NULLIF(:MODIFICATION_DATE, ''), " + sTS + "), " +
-                "MAIL_FROM = :MAIL_FROM, SENT_TO = :SENT_TO, RECEIVED_BY = :RECEIVED_BY, SENDER_SOURCE = :SENDER_SOURCE WHERE MAIL_NO = :MAIL_NO",
-                "MAIL_NO", nMailNo, "MAIL_TYPE", nMailType, "MAIL_DATE", sMailDate, "SUBJECT", sSubject, "RECEIVED_DATE", sReceivedDate,
-                "MAIL_DETAILS", sMailDetails, "MODIFIED_BY", sModifiedBy, "MODIFICATION_DATE", sModificationDate, "MAIL_FROM", sMailFrom,
-                "SENT_TO", sSentTo, "RECEIVED_BY", sReceivedBy, "SENDER_SOURCE", nSenderSource);
+            return oDB.nExecute("UPDATE WDM_MAILS SET MAIL_TYPE = :T, MAIL_DATE = " + sTS("MD") + ", SUBJECT = :S, RECEIVED_DATE = " + sTS("RD") +
+                ", MAIL_DETAILS = :DT, MODIFIED_BY = :BY, MODIFICATION_DATE = " + sTS("CD") + ", MAIL_FROM = :F, SENT_TO = :TO, RECEIVED_BY = :RB, " +
+                "SENDER_SOURCE = :SS WHERE MAIL_NO = :NO", "NO", nMailNo, "T", nType, "MD", sMailDate, "S", sSubject, "RD", sReceivedDate,
+                "DT", sDetails, "BY", sModifiedBy, "CD", sModificationDate, "F", sFrom, "TO", sSentTo, "RB", sReceivedBy, "SS", nSenderSource);
         }
 
         public int UpdateMail(int nMailNo, int nArchiveID)
         {
-            return oDB.nExecute("UPDATE WDM_MAILS SET ARCHIVE_ID = :ARCHIVE_ID WHERE MAIL_NO = :MAIL_NO", "MAIL_NO", nMailNo, "ARCHIVE_ID", nArchiveID);
+            return oDB.nExecute("UPDATE WDM_MAILS SET ARCHIVE_ID = :A WHERE MAIL_NO = :NO", "NO", nMailNo, "A", nArchiveID);
         }
 
         public DataTable getMail(string sMailNo)
         {
-            return oDB.dtFill("SELECT * FROM WDM_MAILS WHERE MAIL_NO = CAST(:MAIL_NO AS BIGINT)", "MAIL_NO", sMailNo);
+            return oDB.dtFill("SELECT * FROM WDM_MAILS WHERE MAIL_NO = CAST(:NO AS BIGINT)", "NO", sMailNo);
         }
 
-        // the mail and its transactions
+        // with its transactions
         public void deleteMail(int nMailNo)
         {
-            oDB.nExecute("WITH T AS (DELETE FROM WDM_MAIL_TRANS WHERE MAIL_NO = :MAIL_NO) DELETE FROM WDM_MAILS WHERE MAIL_NO = :MAIL_NO", "MAIL_NO", nMailNo);
+            oDB.nExecute("WITH T AS (DELETE FROM WDM_MAIL_TRANS WHERE MAIL_NO = :NO) DELETE FROM WDM_MAILS WHERE MAIL_NO = :NO", "NO", nMailNo);
         }
-
-        #endregion
-
-        #region Attachments
 
         public DataTable getMailAtt(string sMailNo)
         {
-            return oDB.dtFill("SELECT * FROM WDM_ATTACHMENTS WHERE MAIL_NO = CAST(:MAIL_NO AS BIGINT) ORDER BY DOCUMENT_ID, SERIAL, VERSION_NO", "MAIL_NO", sMailNo);
+            return oDB.dtFill("SELECT * FROM WDM_ATTACHMENTS WHERE MAIL_NO = CAST(:NO AS BIGINT) ORDER BY DOCUMENT_ID, SERIAL, VERSION_NO", "NO", sMailNo);
         }
 
         public DataTable getMailAtt_byID(string sID)
@@ -90,52 +75,45 @@ namespace Mibera.WorkFlow.DAL.DMS
 
         public void DeleteLastAttachmentSerial(string sDocumentID)
         {
-            oDB.nExecute("DELETE FROM WDM_ATTACHMENTS WHERE DOCUMENT_ID = CAST(:DOCUMENT_ID AS INTEGER) AND SERIAL = " +
-                "(SELECT MAX(SERIAL) FROM WDM_ATTACHMENTS WHERE DOCUMENT_ID = CAST(:DOCUMENT_ID AS INTEGER))", "DOCUMENT_ID", sDocumentID);
+            oDB.nExecute("DELETE FROM WDM_ATTACHMENTS WHERE DOCUMENT_ID = CAST(:D AS INTEGER) AND SERIAL = " +
+                "(SELECT MAX(SERIAL) FROM WDM_ATTACHMENTS WHERE DOCUMENT_ID = CAST(:D AS INTEGER))", "D", sDocumentID);
         }
 
-        // the new document holds the same files as the old one
+        // the new document holds the same files
         public void copy_mail_attachments(int nOldDocID, int nNewDocID)
         {
             oDB.nExecute("INSERT INTO WDM_ATTACHMENTS (DOCUMENT_ID, MAIL_NO, FILE_NAME, FILE_PATH, VIRTUAL_PATH, SERIAL, VERSION_NO, CREATED_BY) " +
-                "SELECT D.ID, D.MAIL_NO, A.FILE_NAME, A.FILE_PATH, A.VIRTUAL_PATH, A.SERIAL, A.VERSION_NO, A.CREATED_BY " +
-                "FROM WDM_ATTACHMENTS A, WDM_DOCUMENTS D WHERE A.DOCUMENT_ID = :OLD_ID AND D.ID = :NEW_ID ORDER BY A.ID",
-                "OLD_ID", nOldDocID, "NEW_ID", nNewDocID);
+                "SELECT D.ID, D.MAIL_NO, FILE_NAME, FILE_PATH, VIRTUAL_PATH, SERIAL, VERSION_NO, A.CREATED_BY FROM WDM_ATTACHMENTS A, WDM_DOCUMENTS D " +
+                "WHERE A.DOCUMENT_ID = :OLD AND D.ID = :NEW ORDER BY A.ID", "OLD", nOldDocID, "NEW", nNewDocID);
         }
 
-        // how many other documents hold files of this document
+        // how many other documents hold files of this one
         public int CheckMailcopies(int nDocumentID)
         {
             return Convert.ToInt32(oDB.oScalar("SELECT COUNT(DISTINCT C.DOCUMENT_ID) FROM WDM_ATTACHMENTS A JOIN WDM_ATTACHMENTS C " +
-                "ON C.FILE_PATH = A.FILE_PATH AND C.DOCUMENT_ID <> A.DOCUMENT_ID WHERE A.DOCUMENT_ID = :DOCUMENT_ID", "DOCUMENT_ID", nDocumentID));
+                "ON C.FILE_PATH = A.FILE_PATH AND C.DOCUMENT_ID <> A.DOCUMENT_ID WHERE A.DOCUMENT_ID = :D", "D", nDocumentID));
         }
 
-        #endregion
-
-        #region Transactions
-
-        // transactions of the mail; with a transaction ID, those passed on from it
+        // the mail's transactions; with a transaction ID, those passed on from it
         public DataTable checkMailTransExist(long nMailNo, int nTransID)
         {
-            return oDB.dtFill("SELECT * FROM WDM_MAIL_TRANS WHERE MAIL_NO = :MAIL_NO AND (:TRANS_ID = -1 OR PARENT_TRANS_ID = :TRANS_ID) ORDER BY ID",
-                "MAIL_NO", nMailNo, "TRANS_ID", nTransID);
+            return oDB.dtFill("SELECT * FROM WDM_MAIL_TRANS WHERE MAIL_NO = :NO AND (:T = -1 OR PARENT_TRANS_ID = :T) ORDER BY ID", "NO", nMailNo, "T", nTransID);
         }
 
-        // one transaction for each To and Cc recipient; IDs and user names are matching comma lists
-        public void SendInwardMail(long nMailNo, string sSender, int nTransID, string sReceivedBy, string sToIDs, string sToUserNames,
-            string sCcIDs, string sCcUserNames, string sComment)
+        // a transaction for each To and Cc recipient (matching comma lists of IDs and user names)
+        public void SendInwardMail(long nMailNo, string sSender, int nTransID, string sReceivedBy, string sToIDs, string sToNames,
+            string sCcIDs, string sCcNames, string sComment)
         {
             oDB.nExecute("INSERT INTO WDM_MAIL_TRANS (MAIL_NO, SENDER, RECEIVER, RECEIVER_ID, TRANS_TYPE, PARENT_TRANS_ID, RECEIVED_BY, COMMENTS) " +
-                "SELECT :MAIL_NO, :SENDER, trim(R.U), CAST(NULLIF(trim(R.I), '') AS INTEGER), R.T, NULLIF(:TRANS_ID, -1), :RECEIVED_BY, :COMMENTS FROM " +
-                "(SELECT unnest(string_to_array(:TO_IDS, ',')) I, unnest(string_to_array(:TO_NAMES, ',')) U, 'TO' T UNION ALL " +
-                "SELECT unnest(string_to_array(:CC_IDS, ',')), unnest(string_to_array(:CC_NAMES, ',')), 'CC') R WHERE trim(R.U) <> ''",
-                "MAIL_NO", nMailNo, "SENDER", sSender, "TRANS_ID", nTransID, "RECEIVED_BY", sReceivedBy, "COMMENTS", sComment,
-                "TO_IDS", sToIDs, "TO_NAMES", sToUserNames, "CC_IDS", sCcIDs, "CC_NAMES", sCcUserNames);
+                "SELECT :NO, :S, trim(U), CAST(NULLIF(trim(I), '') AS INTEGER), T, NULLIF(:T, -1), :RB, :C FROM " +
+                "(SELECT unnest(string_to_array(:TI, ',')) I, unnest(string_to_array(:TU, ',')) U, 'TO' T UNION ALL " +
+                "SELECT unnest(string_to_array(:CI, ',')), unnest(string_to_array(:CU, ',')), 'CC') R WHERE trim(U) <> ''",
+                "NO", nMailNo, "S", sSender, "T", nTransID, "RB", sReceivedBy, "C", sComment, "TI", sToIDs, "TU", sToNames, "CI", sCcIDs, "CU", sCcNames);
         }
 
         public void UpdateMailTransStatus(int nTransID, MailStatus status)
         {
-            oDB.nExecute("UPDATE WDM_MAIL_TRANS SET STATUS = :STATUS, ACTION_DATE = now() WHERE ID = :ID", "ID", nTransID, "STATUS", (int)status);
+            oDB.nExecute("UPDATE WDM_MAIL_TRANS SET STATUS = :S, ACTION_DATE = now() WHERE ID = :ID", "ID", nTransID, "S", (int)status);
         }
 
         public void SetMailStatusIsClosed(string sTransIDs)
@@ -145,32 +123,23 @@ namespace Mibera.WorkFlow.DAL.DMS
 
         public DataTable GetMailHistory(int nMailNo)
         {
-            return oDB.dtFill("SELECT T.*, S.FULL_NAME AS SENDER_NAME, R.FULL_NAME AS RECEIVER_NAME FROM WDM_MAIL_TRANS T " +
-                "LEFT JOIN WFL_EMPLOYEES S ON S.USERNAME = T.SENDER LEFT JOIN WFL_EMPLOYEES R ON R.USERNAME = T.RECEIVER " +
-                "WHERE T.MAIL_NO = :MAIL_NO ORDER BY T.ID", "MAIL_NO", nMailNo);
+            return oDB.dtFill("SELECT T.*, S.FULL_NAME AS SENDER_NAME, R.FULL_NAME AS RECEIVER_NAME FROM WDM_MAIL_TRANS T LEFT JOIN WFL_EMPLOYEES S " +
+                "ON S.USERNAME = T.SENDER LEFT JOIN WFL_EMPLOYEES R ON R.USERNAME = T.RECEIVER WHERE T.MAIL_NO = :NO ORDER BY T.ID", "NO", nMailNo);
         }
 
-        #endregion
-
-        #region User mail
-
-        // the open mail of a receiver with the given status
         public List<MailObject> GetUserSideMail(string sUserName, string sFromDate, string sToDate, MailStatus status)
         {
             return GetUserSideMail(sUserName, sFromDate, sToDate, null, null, null, null, null, null, null, null, null, status, null, null);
         }
 
-        // text filters match a part; empty or 'dd-mm-yyyy' dates leave that end open
-        public List<MailObject> GetUserSideMail(string sUserName, string sFromDate, string sToDate, string sSegmentNo, string sSubject,
-            string sFromSender, string sToRecipent, string sDetails, string sArchivedFromDate, string sArchivedToDate,
-            string sMailFromDate, string sMailToDate, MailStatus status, string sActionFromDate, string sActionToDate)
+        // the receiver's open mail; text filters match a part, an empty or 'dd-mm-yyyy' date is an open end
+        public List<MailObject> GetUserSideMail(string sUserName, string sFromDate, string sToDate, string sSegmentNo, string sSubject, string sFrom,
+            string sTo, string sDetails, string sArchivedFrom, string sArchivedTo, string sMailFrom, string sMailTo, MailStatus status,
+            string sActionFrom, string sActionTo)
         {
-            return lstMails(oDB.dtFill("SELECT M.*, T.ID AS TRANS_ID FROM WDM_MAIL_TRANS T JOIN WDM_MAILS M ON M.MAIL_NO = T.MAIL_NO " +
-                "WHERE T.RECEIVER = :USERNAME AND T.STATUS = :STATUS AND T.IS_CLOSED = 0" + sRange("T.TRANS_DATE", "D") + sRange("T.ACTION_DATE", "AD") +
-                sFilters + " ORDER BY T.ID",
-                "USERNAME", sUserName, "STATUS", (int)status, "DF", sDate(sFromDate), "DT", sDate(sToDate), "ADF", sDate(sActionFromDate),
-                "ADT", sDate(sActionToDate), "SEGMENT_NO", sSegmentNo, "SUBJECT", sSubject, "MAIL_FROM", sFromSender, "SENT_TO", sToRecipent,
-                "DETAILS", sDetails, "CDF", sDate(sArchivedFromDate), "CDT", sDate(sArchivedToDate), "MDF", sDate(sMailFromDate), "MDT", sDate(sMailToDate)));
+            return lstMails("SELECT M.*, T.ID AS TRANS_ID FROM WDM_MAIL_TRANS T JOIN WDM_MAILS M ON M.MAIL_NO = T.MAIL_NO WHERE T.RECEIVER = :U " +
+                "AND T.STATUS = :ST AND T.IS_CLOSED = 0" + sRange("T.TRANS_DATE", "D") + sRange("T.ACTION_DATE", "AD"), sUserName, (int)status,
+                sFromDate, sToDate, sSegmentNo, sSubject, sFrom, sTo, sDetails, sArchivedFrom, sArchivedTo, sMailFrom, sMailTo, "ADF", sDate(sActionFrom), "ADT", sDate(sActionTo));
         }
 
         public List<MailObject> GetUserSentMail(string sFromDate, string sToDate, string sUserName, MailObject.MailTypeEnum mailType)
@@ -179,31 +148,42 @@ namespace Mibera.WorkFlow.DAL.DMS
         }
 
         // mail of the type that the user sent between the two dates
-        public List<MailObject> GetUserSentMail(string sFromDate, string sToDate, string sUserName, MailObject.MailTypeEnum mailType,
-            string sSegmentNo, string sSubject, string sFromSender, string sToRecipent, string sDetails,
-            string sArchivedFromDate, string sArchivedToDate, string sMailFromDate, string sMailToDate)
+        public List<MailObject> GetUserSentMail(string sFromDate, string sToDate, string sUserName, MailObject.MailTypeEnum mailType, string sSegmentNo,
+            string sSubject, string sFrom, string sTo, string sDetails, string sArchivedFrom, string sArchivedTo, string sMailFrom, string sMailTo)
         {
-            return lstMails(oDB.dtFill("SELECT M.*, CAST(NULL AS INTEGER) AS TRANS_ID FROM WDM_MAILS M WHERE M.MAIL_TYPE = :MAIL_TYPE " +
-                "AND EXISTS (SELECT 1 FROM WDM_MAIL_TRANS T WHERE T.MAIL_NO = M.MAIL_NO AND T.SENDER = :USERNAME" + sRange("T.TRANS_DATE", "D") + ")" +
-                sFilters + " ORDER BY M.MAIL_NO",
-                "USERNAME", sUserName, "MAIL_TYPE", (int)mailType, "DF", sDate(sFromDate), "DT", sDate(sToDate),
-                "SEGMENT_NO", sSegmentNo, "SUBJECT", sSubject, "MAIL_FROM", sFromSender, "SENT_TO", sToRecipent, "DETAILS", sDetails,
-                "CDF", sDate(sArchivedFromDate), "CDT", sDate(sArchivedToDate), "MDF", sDate(sMailFromDate), "MDT", sDate(sMailToDate)));
+            return lstMails("SELECT M.*, 0 AS TRANS_ID FROM WDM_MAILS M WHERE M.MAIL_TYPE = :ST AND EXISTS (SELECT 1 FROM WDM_MAIL_TRANS T " +
+                "WHERE T.MAIL_NO = M.MAIL_NO AND T.SENDER = :U" + sRange("T.TRANS_DATE", "D") + ")", sUserName, (int)mailType,
+                sFromDate, sToDate, sSegmentNo, sSubject, sFrom, sTo, sDetails, sArchivedFrom, sArchivedTo, sMailFrom, sMailTo);
         }
 
-        private static readonly string sFilters = sLike("M.ARCHIVE_NO", "SEGMENT_NO") + sLike("M.SUBJECT", "SUBJECT") + sLike("M.MAIL_FROM", "MAIL_FROM") +
-            sLike("M.SENT_TO", "SENT_TO") + sLike("M.MAIL_DETAILS", "DETAILS") + sRange("M.CREATION_DATE", "CD") + sRange("M.MAIL_DATE", "MD");
+        private List<MailObject> lstMails(string sSQL, string sUserName, int nStatus, string sFromDate, string sToDate, string sSegmentNo, string sSubject,
+            string sFrom, string sTo, string sDetails, string sArchivedFrom, string sArchivedTo, string sMailFrom, string sMailTo, params object[] oMore)
+        {
+            object[] oParams = { "U", sUserName, "ST", nStatus, "DF", sDate(sFromDate), "DT", sDate(sToDate), "SN", sSegmentNo, "S", sSubject, "F", sFrom,
+                "TO", sTo, "DE", sDetails, "CDF", sDate(sArchivedFrom), "CDT", sDate(sArchivedTo), "MDF", sDate(sMailFrom), "MDT", sDate(sMailTo) };
+            DataTable dt = oDB.dtFill(sSQL + sLike("ARCHIVE_NO", "SN") + sLike("SUBJECT", "S") + sLike("MAIL_FROM", "F") + sLike("SENT_TO", "TO") +
+                sLike("MAIL_DETAILS", "DE") + sRange("M.CREATION_DATE", "CD") + sRange("M.MAIL_DATE", "MD") + " ORDER BY 1, TRANS_ID", oParams.Concat(oMore).ToArray());
+            List<MailObject> lst = new List<MailObject>();
+            foreach (DataRow r in dt.Rows)
+                lst.Add(new MailObject { MailNo = n(r["MAIL_NO"]), MailType = (MailObject.MailTypeEnum)n(r["MAIL_TYPE"]), MailDate = d(r["MAIL_DATE"]),
+                    Subject = r["SUBJECT"] as string, ReceivedDate = d(r["RECEIVED_DATE"]), MailDetails = r["MAIL_DETAILS"] as string,
+                    MailFrom = r["MAIL_FROM"] as string, SentTo = r["SENT_TO"] as string, ReceivedBy = r["RECEIVED_BY"] as string,
+                    SenderSource = n(r["SENDER_SOURCE"]), CreatedBy = r["CREATED_BY"] as string, CreationDate = d(r["CREATION_DATE"]),
+                    ModifiedBy = r["MODIFIED_BY"] as string, ModificationDate = d(r["MODIFICATION_DATE"]), ArchiveNo = r["ARCHIVE_NO"] as string,
+                    TransID = n(r["TRANS_ID"]) });
+            return lst;
+        }
 
         private static string sLike(string sColumn, string sName)
         {
-            return string.Format(" AND (COALESCE(:{1}, '') = '' OR {0} ILIKE '%' || :{1} || '%')", sColumn, sName);
+            return string.Format(" AND (COALESCE(:{1}, '') = '' OR M.{0} ILIKE '%' || :{1} || '%')", sColumn, sName);
         }
 
-        // :<name>F and :<name>T, text dates dd-mm-yyyy, both days included
+        // :<name>F to :<name>T, dd-mm-yyyy, both days in
         private static string sRange(string sColumn, string sName)
         {
-            return string.Format(" AND (CAST(:{1}F AS TEXT) IS NULL OR {0} >= to_date(:{1}F, 'DD-MM-YYYY'))" +
-                " AND (CAST(:{1}T AS TEXT) IS NULL OR {0} < to_date(:{1}T, 'DD-MM-YYYY') + 1)", sColumn, sName);
+            return string.Format(" AND (CAST(:{1}F AS TEXT) IS NULL OR {0} >= to_date(:{1}F, 'DD-MM-YYYY')) AND (CAST(:{1}T AS TEXT) IS NULL " +
+                "OR {0} < to_date(:{1}T, 'DD-MM-YYYY') + 1)", sColumn, sName);
         }
 
         private static string sDate(string s)
@@ -211,45 +191,26 @@ namespace Mibera.WorkFlow.DAL.DMS
             return string.IsNullOrEmpty(s) || s.ToLower() == "dd-mm-yyyy" ? null : s;
         }
 
-        private static List<MailObject> lstMails(DataTable dt)
+        private static int n(object o)
         {
-            List<MailObject> lst = new List<MailObject>();
-            foreach (DataRow dr in dt.Rows)
-                lst.Add(new MailObject
-                {
-                    MailNo = Convert.ToInt32(dr["MAIL_NO"]), MailType = (MailObject.MailTypeEnum)Convert.ToInt32(dr["MAIL_TYPE"]),
-                    MailDate = dtDate(dr["MAIL_DATE"]), Subject = dr["SUBJECT"] as string, ReceivedDate = dtDate(dr["RECEIVED_DATE"]),
-                    MailDetails = dr["MAIL_DETAILS"] as string, MailFrom = dr["MAIL_FROM"] as string, SentTo = dr["SENT_TO"] as string,
-                    ReceivedBy = dr["RECEIVED_BY"] as string, SenderSource = dr["SENDER_SOURCE"] == DBNull.Value ? 0 : Convert.ToInt32(dr["SENDER_SOURCE"]),
-                    CreatedBy = dr["CREATED_BY"] as string, CreationDate = dtDate(dr["CREATION_DATE"]), ModifiedBy = dr["MODIFIED_BY"] as string,
-                    ModificationDate = dtDate(dr["MODIFICATION_DATE"]), ArchiveNo = dr["ARCHIVE_NO"] as string,
-                    TransID = dr["TRANS_ID"] == DBNull.Value ? 0 : Convert.ToInt32(dr["TRANS_ID"])
-                });
-            return lst;
+            return o == DBNull.Value ? 0 : Convert.ToInt32(o);
         }
 
-        private static DateTime dtDate(object o)
+        private static DateTime d(object o)
         {
-            return o == DBNull.Value ? DateTime.MinValue : (DateTime)o;
+            return o as DateTime? ?? DateTime.MinValue;
         }
 
-        #endregion
-
-        #region Users and contacts
-
-        // the users of the groups (comma list of group IDs)
+        // the users of the groups (comma list of IDs)
         public DataTable getGroupUsers(string sGroupIDs)
         {
-            return oDB.dtFill("SELECT DISTINCT E.ID, E.USERNAME, E.FULL_NAME, E.FULL_NAME2, E.EMAIL FROM WFL_USER_GROUPS G " +
-                "JOIN WFL_EMPLOYEES E ON E.USERNAME = G.USERNAME WHERE G.GROUP_ID = ANY(CAST(string_to_array(:IDS, ',') AS INTEGER[])) ORDER BY E.ID",
-                "IDS", sGroupIDs);
+            return oDB.dtFill("SELECT DISTINCT E.ID, E.USERNAME, E.FULL_NAME, E.FULL_NAME2, E.EMAIL FROM WFL_USER_GROUPS G JOIN WFL_EMPLOYEES E " +
+                "ON E.USERNAME = G.USERNAME WHERE G.GROUP_ID = ANY(CAST(string_to_array(:IDS, ',') AS INTEGER[])) ORDER BY E.ID", "IDS", sGroupIDs);
         }
 
         public DataTable GetContactName(string sEmail)
         {
-            return oDB.dtFill("SELECT ID, NAME FROM WDM_CONTACTS WHERE lower(EMAIL) = lower(:EMAIL) ORDER BY ID", "EMAIL", sEmail);
+            return oDB.dtFill("SELECT ID, NAME FROM WDM_CONTACTS WHERE lower(EMAIL) = lower(:E) ORDER BY ID", "E", sEmail);
         }
-
-        #endregion
     }
 }

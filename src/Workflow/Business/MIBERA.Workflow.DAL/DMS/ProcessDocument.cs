@@ -1,96 +1,75 @@
-using System;
 using System.Data;
 
 namespace Mibera.WorkFlow.DAL.DMS
 {
-    // Check-in/out locks of a document's attachment (document ID and serial) and its annotations;
+    // Locks and annotations of a document's attachment (:D document ID, :S serial);
     // unpublished annotations are seen by their author only.
     public class ProcessDocument
     {
         private readonly DBHelper oDB = new DBHelper();
+        private const string sOf = " WHERE DOCUMENT_ID = :D AND SERIAL = :S";
 
-        private const string sAnnotations = "SELECT * FROM WDM_ANNOTATIONS WHERE DOCUMENT_ID = :DOCUMENT_ID AND SERIAL = :SERIAL " +
-            "AND (CAST(:IS_PUBLISHED AS INTEGER) IS NULL OR IS_PUBLISHED = :IS_PUBLISHED) AND (IS_PUBLISHED = 1 OR USERNAME = :USERNAME) " +
-            "AND (CAST(:VERSION_NO AS INTEGER) IS NULL OR VERSION_NO = :VERSION_NO) ORDER BY ID";
-
-        #region Locks
-
-        // a locked attachment stays with its first holder
+        // a locked attachment stays with its holder
         public void CheckOutDocument(long nDocumentID, int nSerial, string sLockedBy)
         {
-            oDB.nExecute("INSERT INTO WDM_DOCUMENT_LOCKS (DOCUMENT_ID, SERIAL, LOCKED_BY) VALUES (:DOCUMENT_ID, :SERIAL, :LOCKED_BY) ON CONFLICT DO NOTHING",
-                "DOCUMENT_ID", nDocumentID, "SERIAL", nSerial, "LOCKED_BY", sLockedBy);
+            oDB.nExecute("INSERT INTO WDM_DOCUMENT_LOCKS (DOCUMENT_ID, SERIAL, LOCKED_BY) VALUES (:D, :S, :U) ON CONFLICT DO NOTHING", "D", nDocumentID, "S", nSerial, "U", sLockedBy);
         }
 
         public void CheckInDocument(long nDocumentID, int nSerial)
         {
-            oDB.nExecute("DELETE FROM WDM_DOCUMENT_LOCKS WHERE DOCUMENT_ID = :DOCUMENT_ID AND SERIAL = :SERIAL", "DOCUMENT_ID", nDocumentID, "SERIAL", nSerial);
+            oDB.nExecute("DELETE FROM WDM_DOCUMENT_LOCKS" + sOf, "D", nDocumentID, "S", nSerial);
         }
 
         public DataTable GetDocumentLock(long nDocumentID, int nSerial)
         {
-            return oDB.dtFill("SELECT L.*, E.FULL_NAME FROM WDM_DOCUMENT_LOCKS L LEFT JOIN WFL_EMPLOYEES E ON E.USERNAME = L.LOCKED_BY " +
-                "WHERE L.DOCUMENT_ID = :DOCUMENT_ID AND L.SERIAL = :SERIAL", "DOCUMENT_ID", nDocumentID, "SERIAL", nSerial);
+            return oDB.dtFill("SELECT L.*, E.FULL_NAME FROM WDM_DOCUMENT_LOCKS L LEFT JOIN WFL_EMPLOYEES E ON E.USERNAME = L.LOCKED_BY" + sOf, "D", nDocumentID, "S", nSerial);
         }
-
-        #endregion
-
-        #region Annotations
 
         public void vSaveAnnotaion(long nDocumentID, int nSerial, int nType, string sValue, string sLocation, string sUserName, int nVersionNo, int nIsPublished)
         {
             oDB.nExecute("INSERT INTO WDM_ANNOTATIONS (DOCUMENT_ID, SERIAL, ANNOTATION_TYPE, ANNOTATION_VALUE, ANNOTATION_LOCATION, USERNAME, VERSION_NO, IS_PUBLISHED) " +
-                "VALUES (:DOCUMENT_ID, :SERIAL, :TYPE, :VALUE, :LOCATION, :USERNAME, :VERSION_NO, :IS_PUBLISHED)", "DOCUMENT_ID", nDocumentID, "SERIAL", nSerial,
-                "TYPE", nType, "VALUE", sValue, "LOCATION", sLocation, "USERNAME", sUserName, "VERSION_NO", nVersionNo, "IS_PUBLISHED", nIsPublished);
+                "VALUES (:D, :S, :T, :V, :L, :U, :VN, :P)", "D", nDocumentID, "S", nSerial, "T", nType, "V", sValue, "L", sLocation, "U", sUserName, "VN", nVersionNo, "P", nIsPublished);
         }
 
         // drops the user's unpublished annotations
         public void vUndoAnnotaion(long nDocumentID, int nSerial, string sUserName)
         {
-            oDB.nExecute("DELETE FROM WDM_ANNOTATIONS WHERE DOCUMENT_ID = :DOCUMENT_ID AND SERIAL = :SERIAL AND USERNAME = :USERNAME AND IS_PUBLISHED = 0",
-                "DOCUMENT_ID", nDocumentID, "SERIAL", nSerial, "USERNAME", sUserName);
+            oDB.nExecute("DELETE FROM WDM_ANNOTATIONS" + sOf + " AND USERNAME = :U AND IS_PUBLISHED = 0", "D", nDocumentID, "S", nSerial, "U", sUserName);
         }
 
-        // publishes the attachment's annotations
+        // publishes the annotations
         public void CommitDocumentCommnets(long nDocumentID, int nSerial)
         {
-            oDB.nExecute("UPDATE WDM_ANNOTATIONS SET IS_PUBLISHED = 1 WHERE DOCUMENT_ID = :DOCUMENT_ID AND SERIAL = :SERIAL", "DOCUMENT_ID", nDocumentID, "SERIAL", nSerial);
+            oDB.nExecute("UPDATE WDM_ANNOTATIONS SET IS_PUBLISHED = 1" + sOf, "D", nDocumentID, "S", nSerial);
         }
 
         public DataTable dtGetDocumentAnnotations(long nDocumentID, int nSerial, string sUserName, int? nIsPublished)
         {
-            return oDB.dtFill(sAnnotations, "DOCUMENT_ID", nDocumentID, "SERIAL", nSerial, "USERNAME", sUserName, "IS_PUBLISHED", nIsPublished, "VERSION_NO", null);
+            return dtGetAnnotationsByVersion(nDocumentID, nSerial, sUserName, nIsPublished, null);
         }
 
-        public DataTable dtGetAnnotationsByVersion(long nDocumentID, int nSerial, string sUserName, int? nIsPublished, int nVersionNo)
+        public DataTable dtGetAnnotationsByVersion(long nDocumentID, int nSerial, string sUserName, int? nIsPublished, int? nVersionNo)
         {
-            return oDB.dtFill(sAnnotations, "DOCUMENT_ID", nDocumentID, "SERIAL", nSerial, "USERNAME", sUserName, "IS_PUBLISHED", nIsPublished, "VERSION_NO", nVersionNo);
+            return oDB.dtFill("SELECT * FROM WDM_ANNOTATIONS" + sOf + " AND (CAST(:P AS INTEGER) IS NULL OR IS_PUBLISHED = :P) AND (IS_PUBLISHED = 1 OR USERNAME = :U) " +
+                "AND (CAST(:VN AS INTEGER) IS NULL OR VERSION_NO = :VN) ORDER BY ID", "D", nDocumentID, "S", nSerial, "U", sUserName, "P", nIsPublished, "VN", nVersionNo);
         }
 
         public DataTable GetAnnotationsByDocumentId(int nDocID)
         {
-            return oDB.dtFill("SELECT * FROM WDM_ANNOTATIONS WHERE DOCUMENT_ID = :DOCUMENT_ID ORDER BY SERIAL, ID", "DOCUMENT_ID", nDocID);
+            return oDB.dtFill("SELECT * FROM WDM_ANNOTATIONS WHERE DOCUMENT_ID = :D ORDER BY SERIAL, ID", "D", nDocID);
         }
 
-        #endregion
-
-        #region Versions
-
-        // the versions of the attachment file
+        // the versions of the attachment's file
         public DataTable GetDocumentVersions(long nDocumentID, int nSerial)
         {
-            return oDB.dtFill("SELECT * FROM WDM_ATTACHMENTS WHERE DOCUMENT_ID = :DOCUMENT_ID AND SERIAL = :SERIAL ORDER BY VERSION_NO",
-                "DOCUMENT_ID", nDocumentID, "SERIAL", nSerial);
+            return oDB.dtFill("SELECT * FROM WDM_ATTACHMENTS" + sOf + " ORDER BY VERSION_NO", "D", nDocumentID, "S", nSerial);
         }
 
-        // the versions that hold annotations, published or not (null: both)
+        // the versions with annotations, published or not (null: both)
         public DataTable GetVersions(long nDocumentID, int nSerial, int? nIsPublished)
         {
-            return oDB.dtFill("SELECT DISTINCT VERSION_NO FROM WDM_ANNOTATIONS WHERE DOCUMENT_ID = :DOCUMENT_ID AND SERIAL = :SERIAL " +
-                "AND (CAST(:IS_PUBLISHED AS INTEGER) IS NULL OR IS_PUBLISHED = :IS_PUBLISHED) ORDER BY VERSION_NO",
-                "DOCUMENT_ID", nDocumentID, "SERIAL", nSerial, "IS_PUBLISHED", nIsPublished);
+            return oDB.dtFill("SELECT DISTINCT VERSION_NO FROM WDM_ANNOTATIONS" + sOf + " AND (CAST(:P AS INTEGER) IS NULL OR IS_PUBLISHED = :P) ORDER BY VERSION_NO",
+                "D", nDocumentID, "S", nSerial, "P", nIsPublished);
         }
-
-        #endregion
     }
 }
