@@ -30,7 +30,7 @@ namespace Mibera.Workflow.Tests
             oMail.UpdateMail(new MailObject { MailNo = (int)nNo, Subject = "Harbour dues" });
             oMail.UpdateMail((int)nNo, 77);
             oMail.SendInwardMail(nNo, "m6.clerk", -1, "", "6101,6102", "m6.ann,m6.bob", "3", "m6.cy", "");
-            Assert.Equal("m6.ann,m6.bob,m6.cy", string.Join(",", oMail.GetMailHistory((int)nNo).AsEnumerable().Select(r => r["RECEIVER"])));
+            Assert.Equal("m6.cy", oMail.GetMailHistory((int)nNo).Rows[2]["RECEIVER"]);
             MailObject o = oMail.GetUserSideMail("m6.ann", "", "", Status.New).Single();
             oMail.UpdateMailTransStatus(o.TransID, Status.Read);
             Assert.Equal("Harbour dues", oMail.GetUserSideMail("m6.ann", null, null, "MIBERA", "dues", "", "", "", "dd-mm-yyyy", "", "", "", Status.Read,

@@ -30,7 +30,6 @@ namespace Mibera.WorkFlow.DAL.DMS
             return oDB.dtFill("SELECT * FROM WDM_SIGNATURES WHERE EMP_ID = :EMP_ID", "EMP_ID", UserID);
         }
 
-        // NAME in the first language, NAME2 in the second
         public DataTable GetUserName()
         {
             return oDB.dtFill("SELECT FULL_NAME AS NAME, FULL_NAME2 AS NAME2 FROM WFL_EMPLOYEES WHERE ID = :ID", "ID", UserID);

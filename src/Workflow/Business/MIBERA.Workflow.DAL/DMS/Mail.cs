@@ -52,7 +52,6 @@ namespace Mibera.WorkFlow.DAL.DMS
             return oDB.dtFill("SELECT * FROM WDM_MAILS WHERE MAIL_NO = CAST(:NO AS BIGINT)", "NO", sMailNo);
         }
 
-        // with its transactions
         public void deleteMail(int nMailNo)
         {
             oDB.nExecute("WITH T AS (DELETE FROM WDM_MAIL_TRANS WHERE MAIL_NO = :NO) DELETE FROM WDM_MAILS WHERE MAIL_NO = :NO", "NO", nMailNo);
@@ -79,7 +78,6 @@ namespace Mibera.WorkFlow.DAL.DMS
                 "(SELECT MAX(SERIAL) FROM WDM_ATTACHMENTS WHERE DOCUMENT_ID = CAST(:D AS INTEGER))", "D", sDocumentID);
         }
 
-        // the new document holds the same files
         public void copy_mail_attachments(int nOldDocID, int nNewDocID)
         {
             oDB.nExecute("INSERT INTO WDM_ATTACHMENTS (DOCUMENT_ID, MAIL_NO, FILE_NAME, FILE_PATH, VIRTUAL_PATH, SERIAL, VERSION_NO, CREATED_BY) " +
@@ -201,7 +199,6 @@ namespace Mibera.WorkFlow.DAL.DMS
             return o as DateTime? ?? DateTime.MinValue;
         }
 
-        // the users of the groups (comma list of IDs)
         public DataTable getGroupUsers(string sGroupIDs)
         {
             return oDB.dtFill("SELECT DISTINCT E.ID, E.USERNAME, E.FULL_NAME, E.FULL_NAME2, E.EMAIL FROM WFL_USER_GROUPS G JOIN WFL_EMPLOYEES E " +

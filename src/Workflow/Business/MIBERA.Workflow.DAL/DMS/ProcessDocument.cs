@@ -31,13 +31,11 @@ namespace Mibera.WorkFlow.DAL.DMS
                 "VALUES (:D, :S, :T, :V, :L, :U, :VN, :P)", "D", nDocumentID, "S", nSerial, "T", nType, "V", sValue, "L", sLocation, "U", sUserName, "VN", nVersionNo, "P", nIsPublished);
         }
 
-        // drops the user's unpublished annotations
         public void vUndoAnnotaion(long nDocumentID, int nSerial, string sUserName)
         {
             oDB.nExecute("DELETE FROM WDM_ANNOTATIONS" + sOf + " AND USERNAME = :U AND IS_PUBLISHED = 0", "D", nDocumentID, "S", nSerial, "U", sUserName);
         }
 
-        // publishes the annotations
         public void CommitDocumentCommnets(long nDocumentID, int nSerial)
         {
             oDB.nExecute("UPDATE WDM_ANNOTATIONS SET IS_PUBLISHED = 1" + sOf, "D", nDocumentID, "S", nSerial);
