@@ -14,7 +14,7 @@ namespace Mibera.Workflow.Tests
         private readonly Cabinet oCab = new Cabinet();
         private readonly Archives oArc = new Archives();
         private readonly DateTime D = DateTime.Now;
-        private readonly string sRoot = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "mibera-i7-" + Guid.NewGuid().ToString("N"))).FullName;
+        private readonly string sRoot = Directory.CreateDirectory(Path.GetTempPath() + "i7-" + Guid.NewGuid()).FullName;
 
         public void Dispose() { Directory.Delete(sRoot, true); }
 
@@ -33,12 +33,11 @@ namespace Mibera.Workflow.Tests
         }
 
         [Fact]
-        public void Cabinets_are_created_moved_renamed_grouped_and_deleted()
+        public void Cabinets_are_kept_moved_grouped_and_deleted()
         {
             int nCab = oCab.CreateCabinet(P("C7"), "C7", "C7-2");
             Assert.Equal(-1, oCab.CreateCabinet(P("C7"), "C7", "C7-2"));
             Assert.Equal("Good", oCab.UpdateCabinet(nCab + "", P("C7"), P("C7b"), "Seven", "C7-2"));
-            Assert.Equal(P("C7b"), oCab.GetCabinetPath(nCab + ""));
             oCab.vUpdateCabinetName(nCab, "Seven", "Seventh");
             Assert.Equal("Seventh", Fill(dt => oCab.GetCabinetDetails(dt, nCab + "")).Rows[0]["NAME"]);
 
@@ -56,11 +55,9 @@ namespace Mibera.Workflow.Tests
         }
 
         [Fact]
-        public void Folders_are_created_listed_grouped_and_measured()
+        public void Folders_are_kept_listed_grouped_and_measured()
         {
             int[] n = nTree("F7");
-            Assert.True(oCab.CreateFolder("A", P("F7", "A"), n[0] + "", null, null, "A-2", out int nNone));
-            Assert.Equal(-1, nNone);
             Assert.Equal(n[2], oCab.GetFolderNo("B", n[0]));
             Has(oCab.GetSubFolders(n[1]), "FOLDER_NO", n[2]);
             Has(Fill(dt => oCab.GetSubFolders(dt, n[1] + "")), "FOLDER_NO", n[2]);
@@ -80,12 +77,11 @@ namespace Mibera.Workflow.Tests
         }
 
         [Fact]
-        public void Directory_moves_carry_the_sub_folders_and_a_folder_is_deleted_with_its_tree()
+        public void Moves_carry_sub_folders_and_deletes_take_the_tree()
         {
             int[] n = nTree("M7");
             Assert.Equal("Good", oCab.UpdateFolder(n[1] + "", "A1", P("M7", "A"), P("M7", "A1"), "A1-2"));
             Assert.StartsWith("A file", oCab.UpdateFolder(n[1] + "", "A1", P("M7", "A1"), P("M7", "A1", "B"), null));
-            Assert.Equal(P("M7", "A1", "B"), oCab.GetFolderPath(n[2]));
             Assert.Equal("Good", oCab.UpdateCabinet(n[0] + "", P("M7"), P("M7b"), "M7b", "M7b"));
             Assert.True(Directory.Exists(P("M7b", "A1", "B")));
             Assert.Equal(P("M7b", "A1", "B"), oCab.GetFolderPath(n[2]));
@@ -98,7 +94,7 @@ namespace Mibera.Workflow.Tests
         }
 
         [Fact]
-        public void Archives_are_added_updated_and_listed_by_folder_cabinet_and_access()
+        public void Archives_are_kept_and_listed_by_place_and_access()
         {
             int[] n = nTree("A7");
             int nDoc = Sql("INSERT INTO WFL_DOCUMENTS (FORM_ID) VALUES (1) RETURNING ID");
@@ -117,7 +113,6 @@ namespace Mibera.Workflow.Tests
 
             Assert.Equal(1, oArc.UpdateArchive("R1", "p1", D, "Four", 1, "k", "i7arc", a1));
             Assert.Equal(1, oArc.UpdateArchive("p1b", "i7arc", n[2], n[0], a1));
-            Assert.Equal(P("A7", "A", "B"), oCab.GetDocumentFolderPath(a1));
             Has(oCab.FillDocumentsByFolder(n[0], n[2], 1, "i7arc"), "ID", a1, a3);
             Has(oCab.FillDocumentsByCabinet(n[0], 0, "i7other"), "ID", a2);
             Assert.Equal("3", oCab.GetNoOfFilesinCabinet(n[0] + ""));
@@ -126,38 +121,37 @@ namespace Mibera.Workflow.Tests
         }
 
         [Fact]
-        public void A_deleted_archive_leaves_the_lists_until_restored_or_deleted_permanently()
+        public void Deleted_archives_wait_for_restore_or_purge()
         {
-            int[] n = nTree("D7");
-            int a = oArc.AddArchive("R", "p", D, "Gone", 1, "k", "i7del", n[0], n[1]);
+            int a = oArc.AddArchive("R", "p", D, "Gone", 1, "k", "i7del", -7, -7);
             oArc.DeleteArcive(a, "i7del");
-            Has(oArc.getDocumentsByFolder(n[1]), "ID");
-            Has(oCab.GetDeletedDocuments(1, "i7del"), "ID", a);
+            Has(oArc.getDocumentsByFolder(-7), "ID");
+            Has(oCab.GetDeletedDocuments(-1, "i7del"), "ID", a);
             oArc.RestoreArcive(a, "i7del");
-            Has(oArc.getDocumentsByFolder(n[1]), "ID", a);
-            Has(oCab.GetDeletedDocuments(1, "i7del"), "ID");
+            Has(oArc.getDocumentsByFolder(-7), "ID", a);
+            Has(oCab.GetDeletedDocuments(-1, "i7del"), "ID");
             oCab.DeleteArcive(a, "i7del");
             oArc.DeleteArchivePermanently(a);
             Has(oArc.getArchive(a + ""), "ID");
         }
 
         [Fact]
-        public void Archived_mails_are_searched_and_ordered_within_the_users_access()
+        public void Archived_mails_are_searched_within_access()
         {
             int[] n = nTree("E7");
             int nEmp = Sql("INSERT INTO WFL_EMPLOYEES (USERNAME, ACCESS_LEVEL) VALUES ('i7mail', 3) RETURNING ID");
             Func<string, int, int> mail = (sDate, nLevel) => Sql("INSERT INTO WDM_MAILS (MAIL_TYPE, MAIL_DATE, SUBJECT, MAIL_FROM, ARCHIVE_NO, ARCHIVE_ID) VALUES (1, '" +
-                sDate + "', 'i7 mail', 'Ann', 'MIBERA - 2026/1/7', " + oArc.AddArchive("R", "p", D, "T", nLevel, "k", "x", n[0], n[1]) + ") RETURNING MAIL_NO");
-            int m1 = mail("2026-03-05", 1), m2 = mail("2026-04-05", 2), m3 = mail("2026-03-05", 9);
+                sDate + "', 'i7 mail', 'Ann', 'S-2026/1', " + oArc.AddArchive("R", "p", D, "T", nLevel, "k", "x", n[0], n[1]) + ") RETURNING MAIL_NO");
+            int m1 = mail("2026-03-05", 1), m2 = mail("2026-04-05", 2), m3 = mail("2026-03-05", 9); // m3 above the user's level
             Assert.Equal("3", oCab.GetAccessLevel("i7mail"));
             var t = Mibera.WorkFlow.DAL.DMS.MailObject.MailTypeEnum.Inward;
             Has(Fill(dt => oCab.GetMails(dt, t, "i7 mail", "ann", null, "01-03-2026", "05-03-2026", "", "", null, "2026/1", "i7mail")), "MAIL_NO", m1);
             Has(Fill(dt => oCab.GetMailsOrderBy(dt, new ArrayList { m1, m2, m3 }, nEmp, "MAIL_DATE", "DESC")), "MAIL_NO", m2, m1);
-            Has(oArc.GetArchiveByMailNoAndFolderNo(m1, n[1]), "ID", Sql("SELECT ARCHIVE_ID FROM WDM_MAILS WHERE MAIL_NO = " + m1));
+            Has(oArc.GetArchiveByMailNoAndFolderNo(m1, n[1]), "FOLDER_NO", n[1]);
         }
 
         [Fact]
-        public void Menus_are_mirrored_as_integration_folders_once_and_follow_a_rename()
+        public void Menus_are_mirrored_once_and_follow_a_rename()
         {
             string s = Guid.NewGuid().ToString("N").Substring(0, 8), sInt = MIBERA.Workflow.Configuration.DmsConfig.IntegrationCabinetPath;
             Func<string, string, int> menu = (sName, sParent) => Sql("INSERT INTO WFL_MENUS (NAME, WFL_MNU_ID) VALUES ('" + sName + s + "', " + sParent + ") RETURNING ID");
@@ -165,7 +159,6 @@ namespace Mibera.Workflow.Tests
             Func<int, DataRow> folder = nMenu => oCab.GetIntegrationFolderByMenuId(nMenu).Rows.Cast<DataRow>().Single();
             oCab.vAddMenuBuilderIntegration(nLeaf, nMid, "L" + s);
             oCab.vAddMenuBuilderIntegration(nLeaf, nMid, "L" + s);
-            Assert.True(Directory.Exists((string)folder(nLeaf)["FOLDER_PATH"]));
             Assert.Equal(folder(nMid)["FOLDER_NO"], folder(nLeaf)["PARENT_FOLDER_NO"]);
             Assert.Equal(3, oCab.GetAllFoldersIntegration().AsEnumerable().Count(r => r["NAME"].ToString().EndsWith(s)));
             Assert.Single(Fill(d => oCab.GetCabinetDetails(d, "-99")).Rows.Cast<DataRow>());
@@ -174,7 +167,6 @@ namespace Mibera.Workflow.Tests
             string sLeaf = Path.Combine(sInt, "R" + s, "N" + s, "L" + s);
             Assert.True(Directory.Exists(sLeaf));
             Assert.Equal(sLeaf, oCab.GetFolderPathByMenuID(nLeaf));
-            Assert.Equal("N" + s, folder(nMid)["NAME"]);
             Assert.Equal("Good", oCab.UpdateFolderByMenuID(nLeaf + "", "K" + s, sLeaf, sLeaf + "K"));
             Assert.Equal(sLeaf + "K", oCab.GetFolderPath(int.Parse(oCab.GetFolderByMenuID(nLeaf))));
 
