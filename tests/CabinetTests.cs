@@ -155,7 +155,7 @@ namespace Mibera.Workflow.Tests
         {
             string s = Guid.NewGuid().ToString("N").Substring(0, 8), sInt = MIBERA.Workflow.Configuration.DmsConfig.IntegrationCabinetPath;
             Func<string, string, int> menu = (sName, sParent) => Sql("INSERT INTO WFL_MENUS (NAME, WFL_MNU_ID) VALUES ('" + sName + s + "', " + sParent + ") RETURNING ID");
-            int nRoot = menu("R", "NULL"), nMid = menu("M", nRoot + ""), nLeaf = menu("L", nMid + "");
+            int nRoot = menu("R", "-1"), nMid = menu("M", nRoot + ""), nLeaf = menu("L", nMid + "");
             Func<int, DataRow> folder = nMenu => oCab.GetIntegrationFolderByMenuId(nMenu).Rows.Cast<DataRow>().Single();
             oCab.vAddMenuBuilderIntegration(nLeaf, nMid, "L" + s);
             oCab.vAddMenuBuilderIntegration(nLeaf, nMid, "L" + s);

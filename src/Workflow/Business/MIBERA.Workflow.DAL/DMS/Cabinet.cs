@@ -430,10 +430,11 @@ namespace Mibera.WorkFlow.DAL.DMS
 
         #endregion
 
+        // the DMS folder of an integration mapping (WDM_INTEGRATION_MAPPINGS, issue 9's table)
         public DataTable GetMappedFolderID(int mapID, int AppID)
         {
-            return oDB.dtFill("SELECT F.* FROM WDM_FOLDERS F JOIN WDM_INTEGRATION_MAPPING IM ON IM.DMS_FOLDER_ID = F.FOLDER_NO " +
-                "WHERE IM.ID = :ID AND IM.APP_ID = :APP", "ID", mapID, "APP", AppID);
+            return oDB.dtFill("SELECT IM.DMS_FOLDER_ID, F.* FROM WDM_INTEGRATION_MAPPINGS IM LEFT JOIN WDM_FOLDERS F ON F.FOLDER_NO = IM.DMS_FOLDER_ID " +
+                "WHERE IM.ID = :ID AND IM.CAM_APP_ID = :APP", "ID", mapID, "APP", AppID);
         }
     }
 }
