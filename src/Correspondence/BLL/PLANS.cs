@@ -80,7 +80,7 @@ namespace Mibera.WorkFlow.BLL.PLANS
         public void DeletePlanDetailsByPlanID(int PlanID)
         {
             Mibera.WorkFlow.DAL.PLANS.Plans plan = new Mibera.WorkFlow.DAL.PLANS.Plans();
-            plan.DeletePlanDetails(PlanID);
+            plan.DeletePlanDetailsByPlanID(PlanID);
         }
 
         public void DeletePlanDetails(int PlanDetailID)
