@@ -5,6 +5,8 @@ namespace Mibera.WorkFlow.DAL
 {
     public static class NotificationService
     {
+        #region Methols
+
         // a user's unread open mails, pending tasks and unread pending tasks
         public static void GetUserTasks(string sUserName, ref int nEmails, ref int nTasks, ref int nTasksUnRead)
         {
@@ -15,5 +17,7 @@ namespace Mibera.WorkFlow.DAL
             nTasks = Convert.ToInt32(dr["TASKS"]);
             nTasksUnRead = Convert.ToInt32(dr["UNREAD"]);
         }
+
+        #endregion
     }
 }
