@@ -16,9 +16,9 @@ namespace Mibera.Workflow.Tests
         [Fact]
         public void Chart_nodes_employees_and_positions()
         {
-            Sql("INSERT INTO WFL_CHARTS (ID, CHART_TYPE) VALUES (8501, 85); INSERT INTO WFL_POSITIONS (ID, NAME, NAME2) VALUES (8501, 'head', 'head2'), (8502, '', ''); " +
+            Sql("INSERT INTO HRS_CHARTS (ID, CHART_TYPE) VALUES (8501, 85); INSERT INTO WFL_POSITIONS (ID, NAME, NAME2) VALUES (8501, 'head', 'head2'), (8502, '', ''); " +
                 "INSERT INTO WFL_EMPLOYEES (ID, USERNAME, FULL_NAME2, IS_ACTIVE) VALUES (8501, 'org.i', 'Ida2', 1), (8502, 'org.j', '', 0); " +
-                "INSERT INTO WFL_EMP_POSITIONS (EMP_ID, POSITION_ID) VALUES (8501, 8501); INSERT INTO WFL_SIGNATURES (EMP_ID) VALUES ('8501')");
+                "INSERT INTO WFL_EMP_POSITIONS (EMP_ID, POSITION_ID) VALUES (8501, 8501); INSERT INTO HRS_SIGNATURES (EMP_ID) VALUES (8501)");
             int nRoot = o.addNode(8501, "P", 0, 0, 0, 8501, "");
             int nIda = o.addNode(8501, "E", nRoot, 0, 0, 0, 8501, 1);
             int nJon = o.addNode(8501, "E", nIda, 0, 0, 0, "8502");

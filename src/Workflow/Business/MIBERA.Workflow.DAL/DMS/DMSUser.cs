@@ -27,7 +27,7 @@ namespace Mibera.WorkFlow.DAL.DMS
 
         public DataTable getUserSignature()
         {
-            return oDB.dtFill("SELECT * FROM WDM_SIGNATURES WHERE EMP_ID = :EMP_ID", "EMP_ID", UserID);
+            return oDB.dtFill("SELECT * FROM HRS_SIGNATURES WHERE EMP_ID = :EMP_ID", "EMP_ID", UserID);
         }
 
         public DataTable GetUserName()

@@ -34,7 +34,7 @@ namespace Mibera.WorkFlow.DAL.DMS
 
         public void DeleteSignature(string sEmployeeID)
         {
-            oDB.nExecute("DELETE FROM WDM_SIGNATURES WHERE EMP_ID = CAST(:E AS INTEGER)", "E", sEmployeeID);
+            oDB.nExecute("DELETE FROM HRS_SIGNATURES WHERE EMP_ID = CAST(:E AS INTEGER)", "E", sEmployeeID);
         }
     }
 }

@@ -7,13 +7,13 @@ namespace Mibera.WorkFlow.DAL.OrganizationStructure
     {
         private readonly DBHelper oDB = new DBHelper();
         private const string sNodes = "SELECT N.*, P.NAME AS POSITION_NAME, E.FULL_NAME FROM WFL_CHART_NODES N " +
-            "LEFT JOIN WFL_CHARTS C ON C.ID = N.CHART_ID LEFT JOIN WFL_POSITIONS P ON P.ID = N.POSITION_ID LEFT JOIN WFL_EMPLOYEES E ON E.ID = N.EMP_ID WHERE ";
+            "LEFT JOIN HRS_CHARTS C ON C.ID = N.CHART_ID LEFT JOIN WFL_POSITIONS P ON P.ID = N.POSITION_ID LEFT JOIN WFL_EMPLOYEES E ON E.ID = N.EMP_ID WHERE ";
         // the node :ID and all under it
         private const string sSubTree = "WITH RECURSIVE S AS (SELECT ID FROM WFL_CHART_NODES WHERE ID = :ID " +
             "UNION ALL SELECT N.ID FROM WFL_CHART_NODES N JOIN S ON N.PARENT_ID = S.ID) ";
         // language 2: second names; HR integrated: a position node shows its employee
         private const string sChartDetails = "SELECT N.*, CASE WHEN :L = 2 THEN COALESCE(E.FULL_NAME2, P.NAME2) ELSE COALESCE(E.FULL_NAME, P.NAME) END AS NODE_NAME, " +
-            "E.USERNAME FROM WFL_CHART_NODES N JOIN WFL_CHARTS C ON C.ID = N.CHART_ID LEFT JOIN WFL_POSITIONS P ON P.ID = N.POSITION_ID LEFT JOIN WFL_EMPLOYEES E " +
+            "E.USERNAME FROM WFL_CHART_NODES N JOIN HRS_CHARTS C ON C.ID = N.CHART_ID LEFT JOIN WFL_POSITIONS P ON P.ID = N.POSITION_ID LEFT JOIN WFL_EMPLOYEES E " +
             "ON E.ID = CASE WHEN :HR THEN COALESCE((SELECT MIN(EMP_ID) FROM WFL_EMP_POSITIONS WHERE POSITION_ID = N.POSITION_ID), N.EMP_ID) ELSE N.EMP_ID END " +
             "WHERE C.CHART_TYPE = :T ";
         private const string sTrans = "FROM WFL_TRANSACTIONS T JOIN WFL_DOCUMENTS D ON D.ID = T.DOCUMENT_ID ";
@@ -24,7 +24,7 @@ namespace Mibera.WorkFlow.DAL.OrganizationStructure
 
         public DataTable GetCharts()
         {
-            return oDB.dtFill("SELECT * FROM WFL_CHARTS ORDER BY ID");
+            return oDB.dtFill("SELECT * FROM HRS_CHARTS ORDER BY ID");
         }
 
         public DataTable GetTreeByType(Int32 ChartType)
@@ -109,7 +109,7 @@ namespace Mibera.WorkFlow.DAL.OrganizationStructure
 
         public DataTable GetSignature(string EMPID)
         {
-            return oDB.dtFill("SELECT * FROM WFL_SIGNATURES WHERE CAST(EMP_ID AS VARCHAR) = :E", "E", EMPID);
+            return oDB.dtFill("SELECT * FROM HRS_SIGNATURES WHERE EMP_ID = CAST(:E AS INTEGER)", "E", EMPID);
         }
 
         // what keeps it from deletion
