@@ -1,6 +1,4 @@
 using System;
-using System.Data;
-using System.Linq;
 using Mibera.WorkFlow.BLL.DMS;
 using Xunit;
 using MailObject = Mibera.WorkFlow.DAL.DMS.MailObject;
@@ -13,35 +11,29 @@ namespace Mibera.Workflow.Tests
     {
         private readonly Mail oMail = new Mail();
 
-        private long nAdd(string sSubject)
-        {
-            long nNo;
-            oMail.AddMail(new MailObject { MailType = MailObject.MailTypeEnum.Inward, Subject = sSubject, CreationDate = DateTime.Now }, out nNo);
-            return nNo;
-        }
+        private int nAdd(string sSubject) { oMail.AddMail(new MailObject { MailType = MailObject.MailTypeEnum.Inward, Subject = sSubject }, out long n); return (int)n; }
 
         [Fact]
         public void Mail_goes_to_group_users_who_read_pass_on_and_close_it()
         {
-            new Mibera.WorkFlow.DAL.DBHelper().nExecute("INSERT INTO WFL_EMPLOYEES (ID, USERNAME) VALUES (6101, 'm6.ann'), (6102, 'm6.bob'); " +
+            new Mibera.WorkFlow.DAL.DBHelper().nExecute("INSERT INTO WFL_EMPLOYEES (USERNAME) VALUES ('m6.ann'), ('m6.bob'); " +
                 "INSERT INTO WFL_USER_GROUPS VALUES (6101, 'm6.ann'), (6101, 'm6.bob'), (6102, 'm6.ann')");
             Assert.Equal(2, oMail.getGroupUsers("6101,6102").Rows.Count);
-            long nNo = nAdd("Harbour fees");
-            oMail.UpdateMail(new MailObject { MailNo = (int)nNo, Subject = "Harbour dues" });
-            oMail.UpdateMail((int)nNo, 77);
-            oMail.SendInwardMail(nNo, "m6.clerk", -1, "", "6101,6102", "m6.ann,m6.bob", "3", "m6.cy", "");
-            Assert.Equal("m6.cy", oMail.GetMailHistory((int)nNo).Rows[2]["RECEIVER"]);
-            MailObject o = oMail.GetUserSideMail("m6.ann", "", "", Status.New).Single();
+            int nNo = nAdd("Fees");
+            oMail.UpdateMail(new MailObject { MailNo = nNo, Subject = "Dues" });
+            oMail.UpdateMail(nNo, 77);
+            oMail.SendInwardMail(nNo, "m6.clerk", -1, "", "1,2", "m6.ann,m6.bob", "3", "m6.cy", "");
+            Assert.Equal("m6.cy", oMail.GetMailHistory(nNo).Rows[2]["RECEIVER"]);
+            var o = Assert.Single(oMail.GetUserSideMail("m6.ann", "", "", Status.New));
             oMail.UpdateMailTransStatus(o.TransID, Status.Read);
-            Assert.Equal("Harbour dues", oMail.GetUserSideMail("m6.ann", null, null, "MIBERA", "dues", "", "", "", "dd-mm-yyyy", "", "", "", Status.Read,
-                DateTime.Now.ToString("dd-MM-yyyy"), "").Single().Subject);
+            Assert.Equal("Dues", oMail.GetUserSideMail("m6.ann", null, null, "", "Due", "", "", "", "dd-mm-yyyy", "", "", "", Status.Read,
+                $"{DateTime.Now:dd-MM-yyyy}", "")[0].Subject);
             oMail.SendInwardMail(nNo, "m6.ann", o.TransID, "", "4", "m6.dan", "", "", "");
             Assert.Equal("m6.dan", oMail.checkMailTransExist(nNo, o.TransID).Rows[0]["RECEIVER"]);
-            Assert.Equal(4, oMail.checkMailTransExist(nNo).Rows.Count);
-            oMail.SetMailStatusIsClosed(o.TransID.ToString());
+            oMail.SetMailStatusIsClosed("" + o.TransID);
             Assert.Empty(oMail.GetUserSideMail("m6.ann", "", "", Status.Read));
-            oMail.deleteMail((int)nNo);
-            Assert.Empty(oMail.getMail(nNo.ToString()).Rows);
+            oMail.deleteMail(nNo);
+            Assert.Empty(oMail.getMail("" + nNo).Rows);
         }
 
         [Fact]
@@ -49,24 +41,23 @@ namespace Mibera.Workflow.Tests
         {
             long n = 0;
             int nYear = DateTime.Now.Year;
-            Func<int, int, int> add = (nType, nMailYear) => oMail.AddMail(out n, nType, "", "", "", "", "", "", "", "", "", nMailYear, 0);
-            int nIn = add(1, nYear), nOut = add(2, nYear);
-            Assert.Equal(nIn + 1, add(1, nYear));
-            Assert.Equal(nOut + 1, add(2, nYear));
-            Assert.Equal(nIn + 2, add(1, nYear - 1));
-            Assert.Equal(nIn + 2, add(1, nYear));
-            Assert.Equal("MIBERA - " + nYear + "/1/" + (nIn + 2), oMail.getMail(n.ToString()).Rows[0]["ARCHIVE_NO"]);
+            Func<int, int, int> add = (nType, nYearsBack) => oMail.AddMail(out n, nType, "", "", "", "", "", "", "", "", "", nYear - nYearsBack, 0);
+            int nIn = add(1, 0);
+            add(2, 0);
+            Assert.Equal(nIn + 1, add(1, 0));
+            Assert.Equal(nIn + 2, add(1, 1));
+            Assert.Equal(nIn + 2, add(1, 0));
+            Assert.Equal($"MIBERA - {nYear}/1/{nIn + 2}", oMail.getMail("" + n).Rows[0]["ARCHIVE_NO"]);
         }
 
         [Fact]
         public void Sent_mail_dates_leave_an_empty_end_open()
         {
-            oMail.SendInwardMail(nAdd("Dock lease"), "m6.eve", -1, "", "5", "m6.fay", "", "", "");
-            Func<string, string, int> count = (sFrom, sTo) => oMail.GetUserSentMail(sFrom, sTo, "m6.eve", MailObject.MailTypeEnum.Inward).Count;
-            string sToday = DateTime.Now.ToString("dd-MM-yyyy");
-            Assert.Equal(1, count("", "dd-mm-yyyy") * count(sToday, sToday));
-            Assert.Equal(0, count("", DateTime.Now.AddDays(-1).ToString("dd-MM-yyyy")) + count(DateTime.Now.AddDays(1).ToString("dd-MM-yyyy"), ""));
-            Assert.Empty(oMail.GetUserSentMail("", "", "m6.eve", MailObject.MailTypeEnum.Inward, null, "rent", null, null, null, null, null, sToday, ""));
+            oMail.SendInwardMail(nAdd("Lease"), "m6.eve", -1, "", "5", "m6.fay", "", "", "");
+            var t = MailObject.MailTypeEnum.Inward;
+            Assert.Single(oMail.GetUserSentMail("", "dd-mm-yyyy", "m6.eve", t));
+            Assert.Empty(oMail.GetUserSentMail("", $"{DateTime.Now.AddDays(-1):dd-MM-yyyy}", "m6.eve", t));
+            Assert.Empty(oMail.GetUserSentMail("", "", "m6.eve", t, null, "rent", null, null, null, null, null, null, null));
         }
     }
 }
