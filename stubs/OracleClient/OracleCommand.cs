@@ -4,7 +4,7 @@ using Npgsql;
 
 namespace System.Data.OracleClient
 {
-    public sealed class OracleCommand : IDisposable
+    public sealed class OracleCommand
     {
         internal readonly NpgsqlCommand Command;
 
@@ -30,11 +30,6 @@ namespace System.Data.OracleClient
         public OracleDataReader ExecuteReader(CommandBehavior behavior)
         {
             return new OracleDataReader(Command.ExecuteReader(behavior));
-        }
-
-        public void Dispose()
-        {
-            Command.Dispose();
         }
     }
 }

@@ -5,7 +5,7 @@ using Npgsql;
 
 namespace System.Data.OracleClient
 {
-    public sealed class OracleConnection : IDisposable
+    public sealed class OracleConnection
     {
         internal readonly NpgsqlConnection Connection;
 
@@ -32,11 +32,6 @@ namespace System.Data.OracleClient
         public OracleTransaction BeginTransaction()
         {
             return new OracleTransaction(this, Connection.BeginTransaction());
-        }
-
-        public void Dispose()
-        {
-            Connection.Dispose();
         }
     }
 }

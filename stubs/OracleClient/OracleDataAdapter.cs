@@ -3,7 +3,7 @@ using Npgsql;
 
 namespace System.Data.OracleClient
 {
-    public sealed class OracleDataAdapter : IDisposable
+    public sealed class OracleDataAdapter
     {
         private readonly NpgsqlDataAdapter adapter;
 
@@ -15,11 +15,6 @@ namespace System.Data.OracleClient
         public int Fill(DataTable dataTable)
         {
             return adapter.Fill(dataTable);
-        }
-
-        public void Dispose()
-        {
-            adapter.Dispose();
         }
     }
 }

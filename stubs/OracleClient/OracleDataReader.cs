@@ -17,26 +17,6 @@ namespace System.Data.OracleClient
             get { return reader[name]; }
         }
 
-        public object this[int i]
-        {
-            get { return reader[i]; }
-        }
-
-        public int FieldCount
-        {
-            get { return reader.FieldCount; }
-        }
-
-        public bool HasRows
-        {
-            get { return reader.HasRows; }
-        }
-
-        public string GetName(int i)
-        {
-            return reader.GetName(i);
-        }
-
         public bool Read()
         {
             return reader.Read();

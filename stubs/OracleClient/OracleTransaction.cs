@@ -3,7 +3,7 @@ using Npgsql;
 
 namespace System.Data.OracleClient
 {
-    public sealed class OracleTransaction : IDisposable
+    public sealed class OracleTransaction
     {
         internal readonly NpgsqlTransaction Transaction;
 
@@ -23,11 +23,6 @@ namespace System.Data.OracleClient
         public void Rollback()
         {
             Transaction.Rollback();
-        }
-
-        public void Dispose()
-        {
-            Transaction.Dispose();
         }
     }
 }
