@@ -140,7 +140,13 @@ namespace Mibera.Workflow.Tests
             string sLeaf = Path.Combine(sR, "N" + s, "L" + s);
             Assert.Equal(new object[] { true, sLeaf, "Good" }, new object[] { Directory.Exists(sLeaf), c.GetFolderPathByMenuID(nLeaf), c.UpdateFolderByMenuID(nLeaf + "", "K" + s, sLeaf, sLeaf + "K") });
             Assert.Equal(sLeaf + "K", c.GetFolderPath(int.Parse(c.GetFolderByMenuID(nLeaf))));
-            Assert.True(c.DeleteFolderbyMenuID(sR, nRoot + ""));
+            string sH = Path.Combine(sR, "..", "H" + s);
+            int nH = menu("H", -1); // the leaf moved under another root stays when the old branch is deleted
+            c.vAddMenuBuilderIntegration(nH, -1, "H" + s);
+            c.vUpdateMenuBuilderIntegration(nLeaf, nH, "L" + s);
+            Assert.True(c.DeleteFolderbyMenuID(sR, nRoot + "") && Directory.Exists(Path.Combine(sH, "L" + s)));
+            Has(c.GetIntegrationFolderByMenuId(nLeaf), "PARENT_FOLDER_NO", Ids(c.GetIntegrationFolderByMenuId(nH), "FOLDER_NO"));
+            Assert.True(c.DeleteFolderbyMenuID(sH, nH + ""));
             Has(c.GetIntegrationFolderByMenuId(nLeaf));
         }
     }

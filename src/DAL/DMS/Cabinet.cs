@@ -186,7 +186,7 @@ namespace Mibera.WorkFlow.BLL.DMS
                     DirectoryInfo objOldDir = new DirectoryInfo(sOldPath);
 
                     objCabinetDal.UpdateFolder(sMenuName, SfolderPath
-                        , dtFolder.Rows[0]["FOLDER_NO"].ToString(), null, null);
+                        , dtFolder.Rows[0]["FOLDER_NO"].ToString(), null, dtParentFolder.Rows[0]["FOLDER_NO"].ToString());
 
                     if (!objOldDir.Exists)
                     {
