@@ -37,12 +37,14 @@ namespace Mibera.Workflow.Tests
         public void A_procedure_is_run_with_the_date_range_and_its_named_parameters()
         {
             new DBHelper().nExecute("CREATE FUNCTION I9_DAYS(P_FROM DATE, P_TO DATE, P_USER VARCHAR, P_ADD INTEGER DEFAULT 5) " +
-                "RETURNS TABLE (U VARCHAR, D INTEGER) AS $$ SELECT P_USER, P_TO - P_FROM + P_ADD $$ LANGUAGE SQL");
+                "RETURNS TABLE (U VARCHAR, D INTEGER) AS $$ SELECT COALESCE(P_USER, 'all'), P_TO - P_FROM + COALESCE(P_ADD, 0) $$ LANGUAGE SQL");
             Assert.Equal(new[] { "p_from", "p_to", "p_user", "p_add" },
                 oCharts.getProcedureParameters("i9_days").AsEnumerable().Select(r => (string)r["PARAMETER_NAME"]));
             Assert.Equal(new object[] { "p_add", "integer", 4 }, oCharts.getParameterName("I9_DAYS", "P_ADD").Rows[0].ItemArray);
             Assert.Equal(new object[] { "i9u", 15 }, oCharts.getProcrdure("i9_days", new Dictionary<string, string> { { "P_USER", "i9u" } },
                 new DateTime(2026, 3, 1, 9, 30, 0), new DateTime(2026, 3, 11)).Rows.Cast<DataRow>().Single().ItemArray);
+            Assert.Equal(new object[] { "all", 10 }, oCharts.getProcrdure("i9_days", new Dictionary<string, string> { { "P_USER", "" }, { "p_add", "" } },
+                new DateTime(2026, 3, 1), new DateTime(2026, 3, 11)).Rows[0].ItemArray); // blank boxes are NULL, as on Oracle
         }
     }
 }

@@ -69,7 +69,7 @@ namespace Mibera.WorkFlow.DAL.Charts
         }
 
         // the date range fills the function's first two parameters, the dictionary the others by name
-        // (a parameter it leaves out takes its default); each value is cast to its parameter's type
+        // (a parameter it leaves out takes its default); each value is cast to its parameter's type, a blank one as NULL (as on Oracle)
         public DataTable getProcrdure(string sProcName, Dictionary<string, string> dictParameters, DateTime dtiFrom, DateTime dtiTo)
         {
             Dictionary<string, string> dict = new Dictionary<string, string>(dictParameters, StringComparer.OrdinalIgnoreCase);
@@ -82,7 +82,7 @@ namespace Mibera.WorkFlow.DAL.Charts
                     continue;
                 lArgs.Add((lArgs.Count > 1 ? sName + " => " : "") + "CAST(:" + sBind + " AS " + dr["DATA_TYPE"] + ")");
                 lParams.Add(sBind);
-                lParams.Add(lArgs.Count == 1 ? dtiFrom : lArgs.Count == 2 ? (object)dtiTo : dict[sName]);
+                lParams.Add(lArgs.Count == 1 ? dtiFrom : lArgs.Count == 2 ? (object)dtiTo : dict[sName] == "" ? null : dict[sName]);
             }
             return oDB.dtFill("SELECT * FROM " + sProcName + "(" + string.Join(", ", lArgs) + ")", lParams.ToArray());
         }
