@@ -133,14 +133,16 @@ namespace Mibera.Workflow.Tests
         {
             PopupAddChart oChart = new PopupAddChart();
             oChart.AddNewChart(0, "HR4 Chart", "", 1, DateTime.Today);
-            oChart.AddNewChart(4401, "HR4 Chart B", "", 2, DateTime.Today);
-            Assert.Equal(4401, oChart.GetCharts().Select("NAME LIKE 'HR4 Chart*'")[1]["ID"]);
+            int n = ids(oChart.GetCharts()).Max();
+            oChart.AddNewChart(n + 1, "HR4 Chart B", "", 2, DateTime.Today);
+            oChart.AddNewChart(0, "HR4 Chart C", "", 2, DateTime.Today);
+            Assert.Equal(new[] { n, n + 1, n + 2 }, ids(oChart.GetCharts()).Where(i => i >= n));
         }
 
         [Fact]
         public void Csv_import_gives_8_columns_and_reports_empty_fields_and_bad_emails_by_row()
         {
-            DataTable dt = UploadHost.Import("hr4.csv", Encoding.ASCII.GetBytes("header\r\nLi,Ha,\"Ha, Li\",lha,boss,Clerk,Staff,li@mibera.com\r\n" +
+            DataTable dt = UploadHost.Import("HR4.CSV", Encoding.ASCII.GetBytes("header\r\nLi,Ha,\"Ha, Li\",lha,boss,Clerk,Staff,li@mibera.com\r\n" +
                 "Ra,Fa,Ra Fa,rfa,boss,Clerk,,r@mibera.com\r\n,Od,Nu Od,nod,boss,Clerk,Staff,nu@mibera\r\n"), out string sError);
             Assert.Equal(new object[] { "Li", "Ha", "Ha Li", "lha", "boss", "Clerk", "Staff", "li@mibera.com" }, dt.Rows[0].ItemArray);
             Assert.Equal(3, dt.Rows.Count);

@@ -35,7 +35,7 @@ namespace Mibera.WorkFlow.BLL.OrganizationalCharts
             string sGROUPNAME = string.Empty;
             string sEMAIL = string.Empty;
            
-            if (fEmployeeDetails.FileName.EndsWith("csv".ToLower()))
+            if (fEmployeeDetails.FileName.ToLower().EndsWith("csv"))
             {
                 StreamReader sr = StreamReader.Null;
                 try
