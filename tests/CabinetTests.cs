@@ -138,6 +138,11 @@ namespace Mibera.Workflow.Tests
             Has(dt(d => c.GetCabinetDetails(d, "-99")), -99);
             c.vUpdateMenuBuilderIntegration(nMid, nRoot, "N" + s);
             string sLeaf = Path.Combine(sR, "N" + s, "L" + s);
+            Directory.CreateDirectory(sLeaf + "Q"); // renamed onto a folder that is there: the menus' folders stay
+            Directory.CreateDirectory(sR + "Q");
+            c.vUpdateMenuBuilderIntegration(nLeaf, nMid, "L" + s + "Q");
+            c.vUpdateMenuBuilderIntegration(nRoot, -1, "R" + s + "Q");
+            Assert.Equal(new[] { sLeaf, sR }, new[] { c.GetFolderPathByMenuID(nLeaf), c.GetFolderPathByMenuID(nRoot) });
             Assert.Equal(new object[] { true, sLeaf, "Good" }, new object[] { Directory.Exists(sLeaf), c.GetFolderPathByMenuID(nLeaf), c.UpdateFolderByMenuID(nLeaf + "", "K" + s, sLeaf, sLeaf + "K") });
             Assert.Equal(sLeaf + "K", c.GetFolderPath(int.Parse(c.GetFolderByMenuID(nLeaf))));
             string sH = Path.Combine(sR, "..", "H" + s);

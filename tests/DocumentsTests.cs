@@ -64,6 +64,7 @@ namespace Mibera.Workflow.Tests
             Assert.Single(oProc.GetAttachmentAnnotations(6604, 1, "cy", null).Rows);
             Assert.Single(oProc.dtGetAnnotationsByVersion(6604, 1, "bob", null, 2).Rows);
             Assert.Equal(new[] { 1, 2 }, IDs(oProc.GetVersions(6604, 1, null), "VERSION_NO"));
+            Assert.Single(oProc.GetAnnotationsByDocumentId(6604).Rows);
             oProc.UndoChanges(6604, 1, "bob");
             Assert.Single(oProc.GetAnnotationsByDocumentId(6604).Rows);
         }

@@ -83,6 +83,7 @@ namespace Mibera.Workflow.Tests
             oMF.AddFormGroups(new[] { "5301" }, sAB, sAB);
             Assert.True(oMF.AddMenuGroups(nM, new[] { "5511" }));
             Assert.Equal(new[] { 5511, 5511 }, groups(oMF.GetFormGroups(5301)).Concat(groups(oMF.GetMenuGroups(nSS))));
+            Assert.True(oMF.AddMenuGroups(nM, null) && oMF.GetFormGroups(5301).Rows.Count == 0);
         }
     }
 }

@@ -126,6 +126,9 @@ namespace Mibera.Workflow.Tests
             hr.SetEmployeeReplacment(nEmp("hr4chd").ToString(), nEmp("hr4che").ToString());
             Assert.Equal("hr4chc", hr.GetReplacementEmployeeID("hr4cha"));
             Assert.Equal("hr4che", hr.GetReplacementEmployeeID("hr4chd"));
+            hr.SetEmployeeAbsent("hr4cyx", "hr4cyy", sToday, sToday); // two absent, each the other's replacement
+            hr.SetEmployeeAbsent("hr4cyy", "hr4cyx", sToday, sToday);
+            Assert.Equal("hr4cyx", hr.GetReplacementEmployeeID("hr4cyx"));
         }
 
         [Fact]
@@ -142,10 +145,10 @@ namespace Mibera.Workflow.Tests
         [Fact]
         public void Csv_import_gives_8_columns_and_reports_empty_fields_and_bad_emails_by_row()
         {
-            DataTable dt = UploadHost.Import("HR4.CSV", Encoding.ASCII.GetBytes("header\r\nLi,Ha,\"Ha, Li\",lha,boss,Clerk,Staff,li@mibera.com\r\n" +
+            DataTable dt = UploadHost.Import("HR4.CSV", Encoding.ASCII.GetBytes("header\r\nLi,Ha,\"Ha, Li\",lha,boss,\"Clerk, Sr\",Staff,li@mibera.com\r\n" +
                 "Ra,Fa,Ra Fa,rfa,boss,Clerk,,r@mibera.com\r\n,Od,Nu Od,nod,boss,Clerk,Staff,nu@mibera\r\n"), out string sError);
-            Assert.Equal(new object[] { "Li", "Ha", "Ha Li", "lha", "boss", "Clerk", "Staff", "li@mibera.com" }, dt.Rows[0].ItemArray);
-            Assert.Equal(3, dt.Rows.Count);
+            Assert.Equal(new object[] { "Li", "Ha", "Ha Li", "lha", "boss", "Clerk Sr", "Staff", "li@mibera.com" }, dt.Rows[0].ItemArray);
+            Assert.Equal(new object[] { 3, "" }, new[] { dt.Rows.Count, dt.Rows[1]["GROUPNAME"] });
             Assert.Equal("The Following Field(s) cannot be empty :\r\n Group Name in  Row No  (3).\r\n" +
                 "First Name in Row No (4).\r\nEmail in  Row No  (4) is not valid email.\r\n", sError);
         }
@@ -156,7 +159,7 @@ namespace Mibera.Workflow.Tests
         {
             DataTable dt = UploadHost.Import("Employees.xlsx", File.ReadAllBytes(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Employees.xlsx")), out string sError);
             Assert.Equal("Manager in  Row No  (3) Cannot be Empty.\r\n", sError);
-            Assert.Equal(new[] { "xlowe", "ykent", "zmoss", "oreed" }, dt.AsEnumerable().Select(r => (string)r["USERNAME"]));
+            Assert.Equal(new[] { "xloweboss4", "ykent", "zmossboss4", "oreedboss4" }, dt.AsEnumerable().Select(r => r["USERNAME"] + "" + r["MANAGERUSERNAME"]));
         }
     }
 }

@@ -21,13 +21,16 @@ namespace Mibera.Workflow.Tests
         {
             WFL_OBJECTS o = oObject("I9_E");
             o.OBJECT_NAME = "I9_S";
+            o.SCHEMA_USER = "public";
             o.Update();
             o.IS_VALID = 1;
             o.SQL_QUERY = "SELECT 1";
             o.UpdateValid();
-            Assert.Equal("I9_S", new WFL_OBJECTS(o.ID).OBJECT_NAME);
+            WFL_OBJECTS l = new WFL_OBJECTS(o.ID); // loaded by ID, it keeps on update what it was not given
+            l.Update();
+            Assert.Equal("I9_S", l.OBJECT_NAME);
             DataRow dr = o.LoadbyName("I9_S").Rows[0];
-            Assert.Equal(new object[] { 1, "SELECT 1" }, new[] { dr["IS_VALID"], dr["SQL_QUERY"] });
+            Assert.Equal(new object[] { 1, "SELECT 1", "public" }, new[] { dr["IS_VALID"], dr["SQL_QUERY"], dr["SCHEMA_USER"] });
             Assert.Contains(o.LoadAll().AsEnumerable(), r => (int)r["ID"] == o.ID);
             Assert.Contains(o.GetAllDatabaseUsers().AsEnumerable(), r => (string)r["USERNAME"] == "public");
             Assert.Equal("", o.Delete());
@@ -38,7 +41,7 @@ namespace Mibera.Workflow.Tests
         public void Tables_columns_and_relations_are_kept_reset_and_deleted_with_their_object()
         {
             WFL_OBJECTS o = oObject("I9_O");
-            WFL_OBJECT_TABLES t = new WFL_OBJECT_TABLES(o.ID, "O", "T", 0) { FILL_OBJECT = 1 };
+            WFL_OBJECT_TABLES t = new WFL_OBJECT_TABLES(o.ID, "O", "T", 0) { FILL_OBJECT = 1, IS_LOOK_UP = 1 };
             t.Insert();
             t.TABLE_NAME = "I9_T";
             t.Update();
@@ -46,10 +49,12 @@ namespace Mibera.Workflow.Tests
             c.Insert();
             c.COLUMN_ALIAS = "NUM";
             c.Update();
-            WFL_OBJECT_RELATIONS rel = new WFL_OBJECT_RELATIONS(o.ID, "R1", 0);
+            WFL_OBJECT_RELATIONS rel = new WFL_OBJECT_RELATIONS(o.ID, "R1", 0) { RELATION_CODE = "C" };
             rel.Insert();
             rel.RELATION = "R2";
             rel.Update();
+            new WFL_OBJECT_TABLES(t.ID).Update(); // loaded by ID, they keep on update what they were not given
+            new WFL_OBJECT_RELATIONS(rel.ID).Update();
             Func<DataTable, object[]> ids = dt => dt.AsEnumerable().Select(r => r["ID"]).ToArray();
             Assert.Equal(new object[] { t.ID, DBNull.Value, c.ID, DBNull.Value, rel.ID, -1 },
                 ids(t.LoadAll(o.ID, true)).Concat(ids(c.LoadAll())).Concat(ids(rel.LoadAll(true))));
@@ -58,8 +63,9 @@ namespace Mibera.Workflow.Tests
             c.ResetIsPrimary();
             c.ResetCreatedByFLag();
             WFL_OBJECT_COLUMNS l = new WFL_OBJECT_COLUMNS(c.ID);
-            Assert.Equal(new object[] { "I9_T", "R2", "NUM", 0, 0, 0 }, new object[] { new WFL_OBJECT_TABLES(t.ID).TABLE_NAME,
-                new WFL_OBJECT_RELATIONS(rel.ID).RELATION, l.COLUMN_ALIAS, l.IS_PRIMARY, l.Created_By, t.LoadAll(o.ID, false).Rows[0]["FILL_OBJECT"] });
+            DataRow drT = t.LoadAll(o.ID, false).Rows[0];
+            Assert.Equal(new object[] { "I9_T", "R2", "NUM", 0, 0, 0, 1, "C" }, new object[] { new WFL_OBJECT_TABLES(t.ID).TABLE_NAME,
+                new WFL_OBJECT_RELATIONS(rel.ID).RELATION, l.COLUMN_ALIAS, l.IS_PRIMARY, l.Created_By, drT["FILL_OBJECT"], drT["IS_LOOK_UP"], rel.LoadAll(false).Rows[0]["RELATION_CODE"] });
             Assert.Equal("", rel.Delete());
             Assert.NotEqual("", o.Delete());
             Assert.Equal("", o.DeleteAllEntries());

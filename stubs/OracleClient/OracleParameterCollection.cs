@@ -14,7 +14,7 @@ namespace System.Data.OracleClient
 
         public void AddWithValue(string parameterName, object value)
         {
-            parameters.AddWithValue(parameterName.TrimStart(':'), value ?? DBNull.Value);
+            parameters.AddWithValue(parameterName.TrimStart(':'), value);
         }
     }
 }

@@ -154,6 +154,10 @@ namespace Mibera.WorkFlow.BLL.DMS
                         {
                             objOldDir.MoveTo(SfolderPath);
                         }
+                        else //the name is taken on disk: the folder stays as it is
+                        {
+                            return;
+                        }
                     }
 
                     objCabinetDal.UpdateFolder(sMenuName, SfolderPath,dtFolder.Rows[0]["FOLDER_NO"].ToString(), null, null);
@@ -185,9 +189,6 @@ namespace Mibera.WorkFlow.BLL.DMS
                     string sOldPath = dtFolder.Rows[0]["FOLDER_PATH"].ToString();
                     DirectoryInfo objOldDir = new DirectoryInfo(sOldPath);
 
-                    objCabinetDal.UpdateFolder(sMenuName, SfolderPath
-                        , dtFolder.Rows[0]["FOLDER_NO"].ToString(), null, dtParentFolder.Rows[0]["FOLDER_NO"].ToString());
-
                     if (!objOldDir.Exists)
                     {
                         objOldDir.Create();
@@ -207,8 +208,15 @@ namespace Mibera.WorkFlow.BLL.DMS
                             objOldDir.MoveTo(SfolderPath);
 
                         }
+                        else //the name is taken on disk: the folder stays as it is
+                        {
+                            return;
+                        }
                     }
 
+                    //the row follows the folder once it has moved
+                    objCabinetDal.UpdateFolder(sMenuName, SfolderPath
+                        , dtFolder.Rows[0]["FOLDER_NO"].ToString(), null, dtParentFolder.Rows[0]["FOLDER_NO"].ToString());
                 }
             }
         }

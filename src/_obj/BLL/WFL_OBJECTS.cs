@@ -193,7 +193,7 @@ namespace Mibera.WorkFlow.BLL.WFL_OBJECTS
 
         public void Load()
         {
-            WFLObjectsDAL.Load(ref _MODIFICATION_DATE, ref _MODIFIED_BY, ref _CREATION_DATE, ref _CREATED_BY, ref _OBJECT_NAME, ref _ID);
+            WFLObjectsDAL.Load(ref _MODIFICATION_DATE, ref _MODIFIED_BY, ref _CREATION_DATE, ref _CREATED_BY, ref _OBJECT_NAME, ref _ISVAILD, ref _SCHEMA_USER, ref _ID);
         }
 
 

@@ -104,7 +104,7 @@ namespace Mibera.WorkFlow.BLL.WFL_OBJECTS
 
         public void Load()
         {
-            WFL_OBJECT_RELATIONS_DAL.Load(ref _WFL_OBJ_ID, ref _RELATION, ref _ID);
+            WFL_OBJECT_RELATIONS_DAL.Load(ref _WFL_OBJ_ID, ref _RELATION, ref _RELATION_CODE, ref _ID);
         }
         #endregion
 

@@ -125,7 +125,7 @@ namespace Mibera.WorkFlow.BLL.WFL_OBJECTS
         
         public void Load()
         {
-            WFL_OBJECT_TABLES_DAL.Load(ref _WFL_OBJ_ID, ref _TABLE_ALIAS, ref _TABLE_NAME, ref _ID);
+            WFL_OBJECT_TABLES_DAL.Load(ref _WFL_OBJ_ID, ref _TABLE_ALIAS, ref _TABLE_NAME, ref _FILL_OBJECT, ref _IS_LOOK_UP, ref _ID);
         }
         #endregion
 

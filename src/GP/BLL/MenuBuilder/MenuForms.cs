@@ -255,7 +255,7 @@ namespace Mibera.WorkFlow.BLL.MenuBuilder
                 foreach (DataRow drGroupsRow in dtGroupsOfForm.Rows)
                 {
                     string sGroupIDfromForm_db = drGroupsRow["GROUP_ID"].ToString();
-                    int iIndexOfGroupIDfromForm_db = Array.IndexOf(groupsIDs, sGroupIDfromForm_db);
+                    int iIndexOfGroupIDfromForm_db = Array.IndexOf(groupsIDs ?? new string[0], sGroupIDfromForm_db);
                     if (iIndexOfGroupIDfromForm_db == -1)
                     {
                         mf.DeleteFormGroup(iFormCode, int.Parse(sGroupIDfromForm_db));

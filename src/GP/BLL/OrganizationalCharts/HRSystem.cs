@@ -1,6 +1,7 @@
 #region
 
 using System;
+using System.Collections;
 using System.Data;
 using HrSystem_DAL=Mibera.WorkFlow.DAL.OrganizationalCharts.HRSystem;
 
@@ -112,7 +113,8 @@ namespace Mibera.WorkFlow.BLL.OrganizationalCharts
         }
 
 
-        public string GetReplacementEmployeeID(string sUserName)
+        // alPassed: the employees already met on the way, so that a round of replacements ends
+        public string GetReplacementEmployeeID(string sUserName, ArrayList alPassed = null)
         {
             string replacedENP = "";
             //Check whether the employee is absent or not
@@ -120,12 +122,13 @@ namespace Mibera.WorkFlow.BLL.OrganizationalCharts
             {
                 //Get the replacement employee
                 replacedENP = hr.GetReplacementEmployeeID(sUserName);
+                (alPassed = alPassed ?? new ArrayList()).Add(sUserName);
 
-                //If the replacement will not replace himself, get him replacement employee 
-                if (sUserName != replacedENP)
+                //If the replacement will not replace himself or one met on the way, get him replacement employee 
+                if (!alPassed.Contains(replacedENP))
                 {
                     //return the replacement employee's replacement recursively
-                    replacedENP = GetReplacementEmployeeID(hr.GetReplacementEmployeeID(sUserName));
+                    replacedENP = GetReplacementEmployeeID(hr.GetReplacementEmployeeID(sUserName), alPassed);
                 }
                 else //If the replacement also replaced by him
                 {

@@ -57,7 +57,7 @@ namespace Mibera.WorkFlow.BLL.OrganizationalCharts
                         {
                             #region Loop
 
-                            if (line.Contains("\""))
+                            while (line.Contains("\""))
                             {
                                 s = line.Substring(line.IndexOf('"') + 1);
                                 p = s.Substring(0, s.IndexOf('"'));
@@ -67,6 +67,7 @@ namespace Mibera.WorkFlow.BLL.OrganizationalCharts
                             }
                            
                             string[] sCurrenLine = line.Split(',');
+                            sFIRSTNAME = sLASTNAME = sFULLNAME = sUSERNAME = sMANAGERUSERNAME = sPOSITION = sGROUPNAME = sEMAIL = string.Empty;
                             #region First Name :
 
                             if (string.IsNullOrEmpty(sCurrenLine[0].ToString()))
@@ -249,6 +250,7 @@ namespace Mibera.WorkFlow.BLL.OrganizationalCharts
                                 break;
                             for (int iColumn = 1; iColumn <= 8; iColumn++)
                                 oValuesLine[iColumn - 1] = Convert.ToString(oValues[iRowIndex, iColumn]);
+                            sFIRSTNAME = sLASTNAME = sFULLNAME = sUSERNAME = sMANAGERUSERNAME = sPOSITION = sGROUPNAME = sEMAIL = string.Empty;
 
                             #region FIRST NAME :
 
@@ -343,9 +345,13 @@ namespace Mibera.WorkFlow.BLL.OrganizationalCharts
                             {
                                 sbErrorsMsg.Append("Email in  Row No  (" + iRowIndex + ") Cannot be Empty.\r\n");
                             }
-                            else
+                            else if (System.Text.RegularExpressions.Regex.IsMatch(oValuesLine[7].ToString(), @"^([\w\!\#$\%\&\'\*\+\-\/\=\?\^\`{\|\}\~]+\.)*[\w\!\#$\%\&\'\*\+\-\/\=\?\^\`{\|\}\~]+@((((([a-zA-Z0-9]{1}[a-zA-Z0-9\-]{0,62}[a-zA-Z0-9]{1})|[a-zA-Z])\.)+[a-zA-Z]{2,6})|(\d{1,3}\.){3}\d{1,3}(\:\d{1,5})?)$"))
                             {
                                 sEMAIL = oValuesLine[7].ToString();
+                            }
+                            else
+                            {
+                                sbErrorsMsg.Append("Email in  Row No  (" + iRowIndex + ") is not valid email.\r\n");
                             }
                             #endregion                       
 

@@ -39,7 +39,7 @@ namespace Mibera.WorkFlow.DAL
                 oConnection.Open();
             OracleCommand oCmd = new OracleCommand(sSQL, oConnection, oTransaction);
             for (int i = 0; i < oParams.Length; i += 2)
-                oCmd.Parameters.AddWithValue((string)oParams[i], oParams[i + 1]);
+                oCmd.Parameters.AddWithValue((string)oParams[i], oParams[i + 1] ?? DBNull.Value);
             return oCmd;
         }
 
@@ -89,12 +89,22 @@ namespace Mibera.WorkFlow.DAL
             }
         }
 
-        // a reader that closes its own connection when the caller closes it
+        // a reader that closes its own connection when the caller closes it; in a transaction, the connection stays
         public OracleDataReader drRead(string sSQL, params object[] oParams)
         {
             OracleCommand oCmd = oCommand(sSQL, oParams);
-            oConnection = null;
-            return oCmd.ExecuteReader(CommandBehavior.CloseConnection);
+            try
+            {
+                OracleDataReader dr = oCmd.ExecuteReader(oTransaction == null ? CommandBehavior.CloseConnection : CommandBehavior.Default);
+                if (oTransaction == null)
+                    oConnection = null;
+                return dr;
+            }
+            catch
+            {
+                vDone();
+                throw;
+            }
         }
 
         public void CloseConnection()

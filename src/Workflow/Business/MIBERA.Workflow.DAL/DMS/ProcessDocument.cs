@@ -52,9 +52,10 @@ namespace Mibera.WorkFlow.DAL.DMS
                 "AND (CAST(:VN AS INTEGER) IS NULL OR VERSION_NO = :VN) ORDER BY ID", "D", nDocumentID, "S", nSerial, "U", sUserName, "P", nIsPublished, "VN", nVersionNo);
         }
 
+        // the published ones: no user is named
         public DataTable GetAnnotationsByDocumentId(int nDocID)
         {
-            return oDB.dtFill("SELECT * FROM WDM_ANNOTATIONS WHERE DOCUMENT_ID = :D ORDER BY SERIAL, ID", "D", nDocID);
+            return oDB.dtFill("SELECT * FROM WDM_ANNOTATIONS WHERE DOCUMENT_ID = :D AND IS_PUBLISHED = 1 ORDER BY SERIAL, ID", "D", nDocID);
         }
 
         // the versions of the attachment's file

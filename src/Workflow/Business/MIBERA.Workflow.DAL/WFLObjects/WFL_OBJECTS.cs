@@ -52,7 +52,7 @@ namespace Mibera.WorkFlow.DAL.WFLObjects
         }
 
         public void Load(ref DateTime dtModificationDate, ref string sModifiedBy, ref DateTime dtCreationDate, ref string sCreatedBy,
-            ref string sObjectName, ref int nID)
+            ref string sObjectName, ref int nIsValid, ref string sSchemaUser, ref int nID)
         {
             foreach (DataRow dr in oDB.dtFill("SELECT * FROM WFL_OBJECTS WHERE ID = :ID", "ID", nID).Rows)
             {
@@ -61,6 +61,8 @@ namespace Mibera.WorkFlow.DAL.WFLObjects
                 dtCreationDate = dr["CREATION_DATE"] as DateTime? ?? dtCreationDate;
                 sCreatedBy = dr["CREATED_BY"] as string;
                 sObjectName = dr["OBJECT_NAME"] as string;
+                nIsValid = Convert.ToInt32(dr["IS_VALID"]);
+                sSchemaUser = dr["SCHEMA_USER"] as string;
             }
         }
 

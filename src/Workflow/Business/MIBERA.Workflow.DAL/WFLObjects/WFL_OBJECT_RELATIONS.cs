@@ -25,12 +25,13 @@ namespace Mibera.WorkFlow.DAL.WFLObjects
             return oDB.nExecute("DELETE FROM WFL_OBJECT_RELATIONS WHERE ID = :ID", "ID", nID) > 0 ? "" : "Not found";
         }
 
-        public void Load(ref int nWFL_OBJ_ID, ref string sRelation, ref int nID)
+        public void Load(ref int nWFL_OBJ_ID, ref string sRelation, ref string sRelationCode, ref int nID)
         {
             foreach (DataRow dr in oDB.dtFill("SELECT * FROM WFL_OBJECT_RELATIONS WHERE ID = :ID", "ID", nID).Rows)
             {
                 nWFL_OBJ_ID = Convert.ToInt32(dr["WFL_OBJ_ID"]);
                 sRelation = dr["RELATION"] as string;
+                sRelationCode = dr["RELATION_CODE"] as string;
             }
         }
 

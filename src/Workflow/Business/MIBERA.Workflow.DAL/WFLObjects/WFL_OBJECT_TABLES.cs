@@ -26,13 +26,15 @@ namespace Mibera.WorkFlow.DAL.WFLObjects
             return oDB.nExecute("DELETE FROM WFL_OBJECT_TABLES WHERE ID = :ID", "ID", nID) > 0 ? "" : "Not found";
         }
 
-        public void Load(ref int nWFL_OBJ_ID, ref string sTableAlias, ref string sTableName, ref int nID)
+        public void Load(ref int nWFL_OBJ_ID, ref string sTableAlias, ref string sTableName, ref int nFillObject, ref int nIsLookUp, ref int nID)
         {
             foreach (DataRow dr in oDB.dtFill("SELECT * FROM WFL_OBJECT_TABLES WHERE ID = :ID", "ID", nID).Rows)
             {
                 nWFL_OBJ_ID = Convert.ToInt32(dr["WFL_OBJ_ID"]);
                 sTableAlias = dr["TABLE_ALIAS"] as string;
                 sTableName = dr["TABLE_NAME"] as string;
+                nFillObject = Convert.ToInt32(dr["FILL_OBJECT"]);
+                nIsLookUp = Convert.ToInt32(dr["IS_LOOK_UP"]);
             }
         }
 
