@@ -430,7 +430,7 @@ namespace Mibera.WorkFlow.DAL.DMS
 
         #endregion
 
-        // the DMS folder of an integration mapping (WDM_INTEGRATION_MAPPINGS, issue 9's table)
+        // the DMS folder of an integration mapping (WDM_INTEGRATION_MAPPINGS)
         public DataTable GetMappedFolderID(int mapID, int AppID)
         {
             return oDB.dtFill("SELECT IM.DMS_FOLDER_ID, F.* FROM WDM_INTEGRATION_MAPPINGS IM LEFT JOIN WDM_FOLDERS F ON F.FOLDER_NO = IM.DMS_FOLDER_ID " +
