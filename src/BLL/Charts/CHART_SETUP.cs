@@ -58,11 +58,11 @@ namespace Mibera.WorkFlow.BLL.Charts
             _ID = ID;
             Load(ref _NAME, ref _QUERY,ref _CAM_SYS_CODE);
         }
-        public CHART_SETUP(int ID, string NAME, string NAME2, string CAM_SYS_CODE)
+        public CHART_SETUP(int ID, string NAME, string QUERY, string CAM_SYS_CODE)
         {
             _ID = ID;
             _NAME = NAME;
-            _QUERY = NAME2;
+            _QUERY = QUERY;
             _CAM_SYS_CODE = CAM_SYS_CODE;
         }
         public void Insert()
@@ -81,10 +81,10 @@ namespace Mibera.WorkFlow.BLL.Charts
             DAL.Charts.CHART_SETUP_DAL CHART_SETUP = new DAL.Charts.CHART_SETUP_DAL();
             return CHART_SETUP.Delete(_ID);
         }
-        public void Load(ref string name, ref string name2, ref string CAM_SYS_CODE)
+        public void Load(ref string name, ref string query, ref string CAM_SYS_CODE)
         {
             DAL.Charts.CHART_SETUP_DAL CHART_SETUP = new DAL.Charts.CHART_SETUP_DAL();
-            CHART_SETUP.Load(ref _ID, ref name, ref name2, ref CAM_SYS_CODE);
+            CHART_SETUP.Load(ref _ID, ref name, ref query, ref CAM_SYS_CODE);
         }
         public OracleDataReader LoadAll()
         {
