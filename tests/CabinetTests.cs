@@ -38,12 +38,12 @@ namespace Mibera.Workflow.Tests
             int nCab = c.CreateCabinet(P("C7"), "C7", null), g = Sql("INSERT INTO WFL_GROUPS DEFAULT VALUES RETURNING ID");
             c.vUpdateCabinetName(nCab, "C7", "Seventh");
             Assert.Equal(new object[] { -1, "Seventh" }, new[] { c.CreateCabinet(P("C7"), "C7", null), dt(d => c.GetCabinetDetails(d, nCab + "")).Rows[0]["NAME"] });
-            Sql("INSERT INTO WFL_USER_GROUPS VALUES (" + g + ", 'i7user')");
+            Sql("INSERT INTO WFL_USER_GROUPS VALUES (" + g + ", 'cabuser')");
             c.AddCabinetToMenu(nCab, g);
-            Has(c.SearchedCabinets("venth", "i7user"), nCab);
-            Has(c.GetCabinetGroups("i7user", nCab), g);
+            Has(c.SearchedCabinets("venth", "cabuser"), nCab);
+            Has(c.GetCabinetGroups("cabuser", nCab), g);
             c.EmptyCabinetGroups(g);
-            Has(c.GetCabinets("i7user"));
+            Has(c.GetCabinets("cabuser"));
             Assert.True(c.Get_Cab_Next_Seq() > nCab && c.DeleteCabinet(P("C7"), nCab + "") && c.GetCabinetPath(nCab + "") == null);
         }
 
@@ -87,9 +87,9 @@ namespace Mibera.Workflow.Tests
         {
             int[] n = nTree("A7");
             int nDoc = Sql("INSERT INTO WFL_DOCUMENTS DEFAULT VALUES RETURNING ID");
-            int a1 = ar.AddArchive("R1", "p1", D, "One", 1, "k", "i7arc", n[0], n[1]);
-            int a2 = ar.AddArchive("R2", "p2", D, "Two", 5, "k", "i7other", n[0], n[2], nDoc);
-            int a3 = ar.AddArchiveIntegration("R3", "p3", D, "Three", 1, "k", "i7arc", n[0], n[2], 1);
+            int a1 = ar.AddArchive("R1", "p1", D, "One", 1, "k", "cabarc", n[0], n[1]);
+            int a2 = ar.AddArchive("R2", "p2", D, "Two", 5, "k", "cabother", n[0], n[2], nDoc);
+            int a3 = ar.AddArchiveIntegration("R3", "p3", D, "Three", 1, "k", "cabarc", n[0], n[2], 1);
             Has(ar.getAllArchives(n[1]), a1, a2, a3);
             Has(ar.getAllDocumentsByCabinet(n[0] + ""), a1, a2, a3);
             Has(ar.getArchive(a3 + ""), "IS_INTEGRATED", 1);
@@ -97,16 +97,16 @@ namespace Mibera.Workflow.Tests
             Has(ar.CheckDocumentDMS(nDoc), a2);
             c.SetIsDMSLinked(nDoc, 1);
             Assert.Equal(new object[] { a2, 1, "3" }, new object[] { c.GetArchiveIdByDocumentID(nDoc), c.GetIsDMSLinked(nDoc), c.GetNoOfFilesinCabinet(n[0] + "") });
-            ar.UpdateArchive("R1", "p1", D, "Zed", 1, "k", "i7arc", a1);
-            ar.UpdateArchive("p1b", "i7arc", n[2], n[0], a1);
-            Has(c.FillDocumentsByFolder(n[0], n[2], 1, "i7arc"), a1, a3);
-            Has(c.FillDocumentsByCabinet(n[0], 0, "i7other"), a2);
+            ar.UpdateArchive("R1", "p1", D, "Zed", 1, "k", "cabarc", a1);
+            ar.UpdateArchive("p1b", "cabarc", n[2], n[0], a1);
+            Has(c.FillDocumentsByFolder(n[0], n[2], 1, "cabarc"), a1, a3);
+            Has(c.FillDocumentsByCabinet(n[0], 0, "cabother"), a2);
             Has(dt(d => c.GetOrderedDocuments(d, new ArrayList { a1, a2, a3 }, "TITLE", "desc")), a1, a2, a3);
-            int nEmp = Sql("INSERT INTO WFL_EMPLOYEES (USERNAME, ACCESS_LEVEL) VALUES ('i7mail', 3) RETURNING ID");
+            int nEmp = Sql("INSERT INTO WFL_EMPLOYEES (USERNAME, ACCESS_LEVEL) VALUES ('cabmail', 3) RETURNING ID");
             Func<string, int, int> mail = (s, a) => Sql("INSERT INTO WDM_MAILS (MAIL_TYPE, MAIL_DATE, SUBJECT, MAIL_FROM, ARCHIVE_NO, ARCHIVE_ID) VALUES (1, '" +
-                s + "', 'i7 mail', 'Ann', 'S-2026/1', " + a + ") RETURNING MAIL_NO");
+                s + "', 'cab mail', 'Ann', 'S-2026/1', " + a + ") RETURNING MAIL_NO");
             int m1 = mail("2026-03-05", a1), m2 = mail("2026-04-05", a3), m3 = mail("2026-03-05", a2); // a2 above the user's level
-            Has(dt(d => c.GetMails(d, Mibera.WorkFlow.DAL.DMS.MailObject.MailTypeEnum.Inward, "i7 mail", "ann", null, "01-03-2026", "05-03-2026", "", "", null, "2026/1", "i7mail")), "MAIL_NO", m1);
+            Has(dt(d => c.GetMails(d, Mibera.WorkFlow.DAL.DMS.MailObject.MailTypeEnum.Inward, "cab mail", "ann", null, "01-03-2026", "05-03-2026", "", "", null, "2026/1", "cabmail")), "MAIL_NO", m1);
             Has(dt(d => c.GetMailsOrderBy(d, new ArrayList { m1, m2, m3 }, nEmp, "MAIL_DATE", "DESC")), "MAIL_NO", m2, m1);
             Has(ar.GetArchiveByMailNoAndFolderNo(m1, n[2]), a1);
         }
@@ -114,13 +114,13 @@ namespace Mibera.Workflow.Tests
         [Fact]
         public void Deleted_archives_wait_for_restore_or_purge()
         {
-            int a = ar.AddArchive("R", "p", D, "Gone", 1, "k", "i7del", -7, -7);
+            int a = ar.AddArchive("R", "p", D, "Gone", 1, "k", "cabdel", -7, -7);
             ar.DeleteArcive(a, "x");
             Has(ar.getDocumentsByFolder(-7));
-            Has(c.GetDeletedDocuments(-1, "i7del"), a);
+            Has(c.GetDeletedDocuments(-1, "cabdel"), a);
             ar.RestoreArcive(a, "x");
             Has(ar.getDocumentsByFolder(-7), a);
-            Has(c.GetDeletedDocuments(-1, "i7del"));
+            Has(c.GetDeletedDocuments(-1, "cabdel"));
             ar.DeleteArchivePermanently(a);
             Has(ar.getArchive(a + ""));
         }

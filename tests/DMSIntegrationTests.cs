@@ -17,15 +17,15 @@ namespace Mibera.Workflow.Tests
         [Fact]
         public void Mappings_of_an_application_to_a_folder_are_added_updated_and_deleted()
         {
-            int nApp = nNew("INSERT INTO WDM_INTEGRATION_APPS (NAME) VALUES ('I9 Payroll') RETURNING ID");
-            int nFolder = nNew("INSERT INTO WDM_FOLDERS (FOLDER_PATH) VALUES ('/i9') RETURNING FOLDER_NO");
-            Assert.Contains(oDMS.dtGet_All_Applications().AsEnumerable(), r => (string)r["NAME"] == "I9 Payroll");
-            Assert.Equal("/i9", oDMS.sGet_Folder_Path(nFolder));
+            int nApp = nNew("INSERT INTO WDM_INTEGRATION_APPS (NAME) VALUES ('HR Payroll') RETURNING ID");
+            int nFolder = nNew("INSERT INTO WDM_FOLDERS (FOLDER_PATH) VALUES ('/dms') RETURNING FOLDER_NO");
+            Assert.Contains(oDMS.dtGet_All_Applications().AsEnumerable(), r => (string)r["NAME"] == "HR Payroll");
+            Assert.Equal("/dms", oDMS.sGet_Folder_Path(nFolder));
             Assert.True(oDMS.bAdd_DMS_Integraation_Mapping(7, nApp, nFolder, "/in", 1, null, "Pay"));
             Assert.False(oDMS.bAdd_DMS_Integraation_Mapping(7, nApp, nFolder, "/x", 1, null, "x"));
             Assert.True(oDMS.bUpdate_DMS_Integraation_Mapping(7, nApp, nFolder, "/in/m", 2, new DateTime(2026, 1, 1), 8, "M"));
             DataRow dr = oDMS.dtGet_Application_Data(nApp).Rows[0];
-            Assert.Equal(new object[] { 8, "/in/m", new DateTime(2026, 1, 1), "/i9" },
+            Assert.Equal(new object[] { 8, "/in/m", new DateTime(2026, 1, 1), "/dms" },
                 new[] { dr["ID"], dr["PHYSICAL_PATH"], dr["FREQUENCY_START_DATE"], dr["FOLDER_PATH"] });
             oDMS.vDelete_DMS_Integration_Mapping(8, nApp);
             Assert.Equal(0, oDMS.dtGet_Application_Data(nApp).Rows.Count);

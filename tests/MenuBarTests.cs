@@ -13,7 +13,7 @@ namespace Mibera.Workflow.Tests
         public void The_bar_gets_root_and_parent_menus()
         {
             MenuBar oMB = new MenuBar();
-            int nR = new MenuForms().AddMenu(-1, "I5 Bar", null, null), nC = new MenuForms().AddMenu(nR, "I5 Bar 1", null, null);
+            int nR = new MenuForms().AddMenu(-1, "Menu Bar", null, null), nC = new MenuForms().AddMenu(nR, "Menu Bar 1", null, null);
             Assert.Equal(new[] { nR }, Ids(dt(oMB.FillParent)).Intersect(new[] { nR, nC }));
             Assert.Equal(new[] { nR }, Ids(dt(oMB.FillMnuParent)).Intersect(new[] { nR, nC }));
         }

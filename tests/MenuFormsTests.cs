@@ -16,15 +16,15 @@ namespace Mibera.Workflow.Tests
 
         internal static int[] Ids(DataTable dt, string sCol = "ID") => dt.AsEnumerable().Select(r => Convert.ToInt32(r[sCol])).ToArray();
         internal static DataTable dt(Action<DataTable> fill) { var d = new DataTable(); fill(d); return d; }
-        private int nMenu(int nParent, string sName) => oMF.AddMenu(nParent, "I5 " + sName, null, null);
+        private int nMenu(int nParent, string sName) => oMF.AddMenu(nParent, "Menu " + sName, null, null);
         private int[] groups(DataTable d) => Ids(d, "GROUP_ID");
         private static ListBox lb(params int[] nIDs) { var l = new ListBox(); foreach (int n in nIDs) l.Items.Add(new ListItem(n + "") { Selected = true }); return l; }
-        private void vForms(int nMenu, params int[] nIDs) { foreach (int n in nIDs) new FormControls().addFormCms(n, n + "", null, null, "i5", 1, null, null); oMF.AddMenuForm(nMenu + "", lb(nIDs)); }
+        private void vForms(int nMenu, params int[] nIDs) { foreach (int n in nIDs) new FormControls().addFormCms(n, n + "", null, null, "admin", 1, null, null); oMF.AddMenuForm(nMenu + "", lb(nIDs)); }
 
         [Fact]
         public void Menus_added_updated_and_read_whole_and_by_a_user()
         {
-            new DBHelper().nExecute("INSERT INTO WFL_USER_GROUPS VALUES (5521, 'i5u')");
+            new DBHelper().nExecute("INSERT INTO WFL_USER_GROUPS VALUES (5521, 'menuuser')");
             int nR = nMenu(-1, "R"), nA = nMenu(nR, "A"), nB = nMenu(nR, "B"), nC = nMenu(nA, "C");
             int[] nMine = { nR, nA, nB, nC };
             string[] sG = { "5521" };
@@ -32,15 +32,15 @@ namespace Mibera.Workflow.Tests
             oMF.AddMenuGroups(nA, sG);
             vForms(nA, 5401);
             oMF.AddFormGroups(new[] { "5401" }, sG, sG);
-            oMF.UpdateMenu(nB, "I5 D", nR, 5, "d.png", "I5 D2");
-            Assert.Equal(new[] { "I5 D", "I5 D2", "d.png" }, new[] { oMF.GetMenuName(nB), oMF.GetMenuName2(nB), oMF.GetMenuIconPath(nB) });
+            oMF.UpdateMenu(nB, "Menu D", nR, 5, "d.png", "Menu D2");
+            Assert.Equal(new[] { "Menu D", "Menu D2", "d.png" }, new[] { oMF.GetMenuName(nB), oMF.GetMenuName2(nB), oMF.GetMenuIconPath(nB) });
             Assert.Equal(new[] { 5, -1, dt(oMF.GetALLParentMenu).Rows.Count }, new[] { oMF.GetMenuPriority(nB), oMF.GetParentMenuID(nR), oMF.GetRootMenusCount() });
-            Assert.Equal(new[] { nA, nB, nA, nR }, Ids(oMF.CheckExsitMenuByName("i5 a", nR)).Concat(Ids(oMF.GetMenuFormbySearch("i5 d2"))).Concat(Ids(oMF.GetAllParentMenus(nC))));
+            Assert.Equal(new[] { nA, nB, nA, nR }, Ids(oMF.CheckExsitMenuByName("menu a", nR)).Concat(Ids(oMF.GetMenuFormbySearch("menu d2"))).Concat(Ids(oMF.GetAllParentMenus(nC))));
             Assert.Equal(new[] { nR, nA, nC, nB }, Ids(oMF.GetMenusTree()).Intersect(nMine));
             Assert.Equal(new[] { nB, nR, nR, nA }, Ids(oMF.GetUnReservedMenus(nA)).Intersect(nMine).Concat(Ids(oMF.GetParentMenusThatHaveChilds()).Intersect(nMine)));
-            Assert.Equal(new[] { nR, nA, 5401 }, Ids(dt(d => oMF.GetParentMenu(d, "i5u"))).Concat(Ids(dt(d => oMF.GetChildMenu(d, "i5u")))).Concat(Ids(oMF.GetMenuForms(nA, "i5u"))));
-            Assert.Equal(new[] { "M" + nR, "M" + nA, "F5401" }, dt(d => oMF.GetMenusForms(d, "i5u")).Select().Select(r => r["TYPE"] + "" + r["ID"]));
-            Assert.Equal("I5 A", dt(d => oMF.GetUserMenusForms(d, "i5u")).Select().Single()["MENU_NAME"]);
+            Assert.Equal(new[] { nR, nA, 5401 }, Ids(dt(d => oMF.GetParentMenu(d, "menuuser"))).Concat(Ids(dt(d => oMF.GetChildMenu(d, "menuuser")))).Concat(Ids(oMF.GetMenuForms(nA, "menuuser"))));
+            Assert.Equal(new[] { "M" + nR, "M" + nA, "F5401" }, dt(d => oMF.GetMenusForms(d, "menuuser")).Select().Select(r => r["TYPE"] + "" + r["ID"]));
+            Assert.Equal("Menu A", dt(d => oMF.GetUserMenusForms(d, "menuuser")).Select().Single()["MENU_NAME"]);
         }
 
         [Fact]
